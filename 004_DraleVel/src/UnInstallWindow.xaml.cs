@@ -1,0 +1,681 @@
+using System;
+using System.Net.NetworkInformation;
+using System.Management;
+using System.Security.Principal;
+using System.Security.AccessControl;
+using Microsoft.Win32;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Effects;
+using System.Collections.Generic;
+using Forms = System.Windows.Forms;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Threading;
+using brandui;
+using System.Windows.Input;
+using System.Xml.Linq;
+using System.Xml.XPath;
+using System.Runtime.Remoting.Messaging;
+using System.Windows.Threading;
+using System.Windows.Documents;
+using System.Windows.Shapes;
+using Path = System.IO.Path;
+using System.Diagnostics.CodeAnalysis;
+using System.Xml.Schema;
+
+namespace DraleVel
+{
+    public partial class UnInstallWindow : Window
+    {
+        private static UnInstallWindow _view;
+
+        private string IxdeRoInstallationpath = string.Empty;
+        private string InstalledproductName = string.Empty;
+        private string CurrentProductName = string.Empty;
+        private string CurrentCADProductPath = string.Empty;
+        public string regPath = Vars.HKEY_CURRENT_USER_SETTINGS;
+        public XDocument m_manifest = null;
+        private FileInfo mpsluninstFinfo;
+        private int RowIndex = 0;
+        private bool ControlKey = false;
+
+        private static string lblMessage;
+        private static string lblMessage2;
+        private static bool lblprogressbool;
+
+        private ExtendLicenseResult resultExtended;
+
+        bool mIsNetworkAvailable = false;
+
+        public UnInstallWindow()
+        {
+            InitializeComponent();
+
+            Deactivated += UnInstallWindow_Deactivated;
+
+            this.DataContext = this;
+
+            if (_view == null) _view = this;
+        }
+
+        void UnInstallWindow_Deactivated(object sender, EventArgs e)
+        {
+            Topmost = false;
+        }
+
+        public static UnInstallWindow getInstance()
+        {
+            if (_view == null) _view = new UnInstallWindow();
+            return _view;
+        }
+
+        private void btn_uninstall_Click(object sender, RoutedEventArgs e)
+        {
+            showRetry();
+            RowIndex = 4;
+            DisableButtons();
+            lbl_uninstall.Visibility = Visibility.Hidden;
+            griduninstall.Visibility = Visibility.Visible;
+            griduninstallopencadapp.Visibility = Visibility.Hidden;
+
+            string location = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+
+            string UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersion, "UnstLogPath");
+            string VersionNr = Vars.vvsdirektVersion;
+            if (UnstLogPath != null)
+            {
+                VersionNr = Vars.vvsdirektVersion;
+            }
+            if (UnstLogPath == null)
+            {
+                for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
+                {
+                    try
+                    {
+                        UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersionPrevious[i], "UnstLogPath");
+                        if (UnstLogPath != null)
+                        {
+                            VersionNr = Vars.vvsdirektVersionPrevious[i];
+                            break;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Forms.MessageBox.Show("Error UnstLogPath " + ex.Message + " " + ex.StackTrace);
+                    }
+                }
+            }
+            lbl_Status.Content = "Avinstallerar " + VersionNr + " " + Vars.InstalledProductName + ".";
+        }
+
+        private void UpdateUninstallLabel()
+        {
+            string location = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+
+            string UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersion, "UnstLogPath");
+            if (UnstLogPath == null)
+            {
+                for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
+                {
+                    try
+                    {
+                        UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersionPrevious[i], "UnstLogPath");
+                        if (UnstLogPath != null)
+                            break;
+                    }
+                    catch (Exception ex)
+                    {
+                        Forms.MessageBox.Show("Error UnstLogPath " + ex.Message + " " + ex.StackTrace);
+                    }
+                }
+            }
+
+            if (UnstLogPath == null)
+            {
+                EnvironmentExit("Error: Saknar installations LOG fil. Avisntallation misslyckades.");
+                return;
+            }
+
+            FileInfo uninstLogInfo = new FileInfo(UnstLogPath);
+            if (!uninstLogInfo.Exists)
+            {
+                EnvironmentExit("Error: Saknar installations LOG fil. Avisntallation misslyckades.");
+                return;
+            }
+
+            IxdeRoInstallationpath = uninstLogInfo.Directory.FullName;
+
+            FileInfo infoinstFinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + Vars.vvsfilename + ".in");
+            if (!infoinstFinfo.Exists)
+            {
+                EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
+                return;
+            }
+
+            string readconfig = string.Empty;
+            string line = string.Empty;
+
+            using (StreamReader reader = new StreamReader(infoinstFinfo.FullName))
+            {
+                while ((line = reader.ReadLine()) != null)
+                {
+
+                    try
+                    {
+                        readconfig = line.Trim().Split('$')[1];
+                        Vars.InstalledCurrentCADProductPath = line.Trim().Split('$')[0];
+                    }
+                    catch (Exception ex)
+                    {
+                        EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
+                        return;
+                    }
+                }
+            }
+
+            Vars.InstalledProductName = readconfig;
+        }
+
+        private void btn_yes_Click(object sender, RoutedEventArgs e)
+        {
+            lbl_uninstall.Visibility = Visibility.Hidden;
+            griduninstall.Visibility = Visibility.Hidden;
+            griduninstallprogress.Visibility = Visibility.Visible;
+            this.Cursor = Cursors.Wait;
+            AsyncUnInstall UninstallDelegate = new AsyncUnInstall(btn_UnInstall_Click);
+            AsyncCallback UninstallCallback = new AsyncCallback(callbackuninstall_1);
+            UninstallDelegate.BeginInvoke(this.Dispatcher, UninstallCallback, null);
+        }
+
+        private void callbackuninstall_1(IAsyncResult ar)
+        {
+            AsyncResult res = (AsyncResult)ar;
+            AsyncUnInstall del = (AsyncUnInstall)res.AsyncDelegate;
+
+            bool returnresult = del.EndInvoke(ar);
+            ThreadStart updatearegisterfile = () => UpdateMainWindowAfterUninstall ("Uninstalled Successfully Completed");
+            Thread starttd = new Thread(updatearegisterfile);
+            starttd.Start();
+        }
+
+        private void UpdateMainWindowAfterUninstall(string msg)
+        {
+            bool isupdatedone = true;
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                lbl_uninstall.Content = msg;
+                this.griduninstallprogress.Visibility = Visibility.Hidden;
+                griduninstall.Visibility = Visibility.Hidden;
+                lbl_uninstall.Visibility = Visibility.Visible;
+
+                if (InstalledproductName.ToLower().Contains("progecad"))
+                {
+                    this.lbl_uninstall.Content = "OBS! Innan flytt av licens till annan möjlig CAD plattform måste progeCAD startas och sen direkt avsluta för att menun skall laddas ur.\r\n Där efter kan ni fortsätta flytten genom att klicka på OK.";
+                }
+                else if (InstalledproductName.ToLower().Contains("zwcad"))
+                {
+                    this.lbl_uninstall.Content = "OBS! Innan flytt av licens till annan möjlig CAD plattform måste ZWCAD+ startas och sen direkt avsluta för att menun skall laddas ur.\r\n Där efter kan ni fortsätta flytten genom att klicka på OK.";
+                }
+                else
+                    this.lbl_uninstall.Content = "Applikationen är avinstallerad."; 
+
+                this.Cursor = Cursors.Arrow;
+            }), null);
+        }
+
+        public bool btn_UnInstall_Click(Dispatcher dispatcher)
+        {
+            string location = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+            updateStatus("Deleting Registry Entries...");
+
+            string UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersion, "UnstLogPath"); 
+            if (UnstLogPath == null)
+            {
+                for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
+                {
+                    try
+                    {
+                        UnstLogPath = RFunct.ReadValue(Registry.LocalMachine, location + "\\" + Vars.vvsdirektVersionPrevious[i], "UnstLogPath");
+                        if (UnstLogPath != null)
+                            break;
+                    }
+                    catch (Exception ex)
+                    {
+                        Forms.MessageBox.Show("Error UnstLogPath " + ex.Message + " " + ex.StackTrace);
+                    }
+                }
+            }
+
+            if (UnstLogPath == null)
+            {
+                Forms.MessageBox.Show("Error: Saknar installations LOG fil. Avisntallation misslyckades", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                Vars.UnInstallResult = false;
+                this.Close();
+            }
+
+            FileInfo uninstLogInfo = new FileInfo(UnstLogPath);
+            if (!uninstLogInfo.Exists)
+            {
+                Forms.MessageBox.Show("Saknar installations LOG fil. Några filer kunde inte avinstalleras.", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Information);
+                Vars.UnInstallResult = false;
+                this.Close();
+            }
+
+            FileInfo infoinstFinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + Vars.vvsfilename + ".in");
+            string line = String.Empty;
+
+            using (StreamReader reader = new StreamReader(infoinstFinfo.FullName))
+            {
+                while ((line = reader.ReadLine()) != null)
+                {
+
+                    try
+                    {
+                        InstalledproductName = line.Trim().Split('$')[1];
+                    }
+                    catch (Exception ex)
+                    {
+                        EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
+                        return false;
+                    }
+                }
+            }
+
+            if (!infoinstFinfo.Exists)
+            {
+                EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
+                return false;
+            }
+
+                string[] deletefilenames = {
+                "IxdeRoBRANDLT.dbx",
+                "IxdeRoBRANDLTx64.dbx","IxdeRoBRANDLT.exe",
+                "brandui.exe.config",
+                Vars.vvsfilename + ".chm","help\\" + Vars.vvsfilename + ".chm",
+                "RoundButton.dll","iutility.dll", "WPFControlsBRANDLT.dll",
+        "ManagedWrapper.dll",
+                Vars.vvsfilename + ".mnc",Vars.vvsfilename + ".mns",Vars.vvsfilename + ".mnr",
+                Vars.vvsfilename + ".cui",Vars.vvsfilename + ".cuix","PelteTix.exe","startup.scr","startupnomnuload.scr","brandui0.dll", "brandui.exe","IxdeRoRegisterBRAND.exe",
+    "IxdeRoBRANDLT.mnu", "IxdeRoBRANDLT.mnr", "IxdeRoBRANDLT.cuix", "IxdeRoBRAND_acad.lsp", "IxdeRo_BRAND_manual.pdf", "IxdeRo_BRAND_LT_manual.pdf", "IxdeRoBRAND32.zrx", "Interop.ZWCAD.dll", "IxdeRoBRANDLT.ico"};
+
+            List<string> newdeletefilenames = new List<string>();
+            foreach (string i in deletefilenames)
+            {
+                if (i.ToLower() == "interop.intellicad.dll")
+                {
+                    if (!InstalledproductName.ToLower().Contains("progecad"))
+                    {
+                        newdeletefilenames.Add(i);
+                    }
+                }
+
+                else if (i.ToLower() == "interop.zwcad.dll")
+                {
+                    if (!InstalledproductName.ToLower().Contains("zwcad"))
+                    {
+                        newdeletefilenames.Add(i);
+                    }
+                }
+
+                else if (i.ToLower() == "managedwrapper.dll")
+                {
+                    if (!InstalledproductName.ToLower().Contains("zwcad"))
+                    {
+                        newdeletefilenames.Add(i);
+                    }
+                }
+
+                else
+                {
+                    newdeletefilenames.Add(i);
+                }
+            }
+            deletefilenames = newdeletefilenames.ToArray();
+            int filescount = (File.ReadAllLines(uninstLogInfo.FullName)).Length + deletefilenames.Length;
+            int fileindex = 1;
+
+            string line1 = string.Empty;
+
+            using (StreamReader reader = new StreamReader(uninstLogInfo.FullName))
+            {
+                while ((line1 = reader.ReadLine()) != null)
+                {
+
+                    try
+                    {
+                        FileInfo deletefileinfo = new FileInfo(uninstLogInfo.DirectoryName + "\\" + line1.Trim());
+                        updateStatus("Deleting File : " + deletefileinfo.Name);
+                        if (deletefileinfo.Exists)
+                        {
+                            deletefileinfo.Delete();
+                        }
+                        ThreadStart hh2Start = () => SetProgressBarValue(progressBar1, fileindex * 100.0 / filescount * 1.0);
+                        Thread startworker2 = new Thread(hh2Start);
+                        startworker2.Start();
+
+                        fileindex++;
+                    }
+                    catch (IOException ex)
+                    {
+                        Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        break;
+                    }
+                    catch (UnauthorizedAccessException uex)
+                    {
+                        Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        return false;
+                    }
+                    catch (Exception ex)
+                    {
+                        Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        return false;
+                    }
+
+                }
+            }
+
+            Regfun regfu = new Regfun();
+
+            Vars.IsRepairMode = InstallMode.UnInstall;
+            string line2 = string.Empty;
+            using (StreamReader reader2 = new StreamReader(infoinstFinfo.FullName))
+            {
+                while ((line2 = reader2.ReadLine()) != null)
+                {
+
+                    try
+                    {
+                        string pickedPath = line2.Trim().Split('$')[0];
+
+                        FileInfo deletefileinfo = null;
+
+                        regfu.doAutoCAD(line2.Trim().Split('$')[2]);
+                        if (Vars.acadList.Count != 0)
+                        {
+                            string[] vals = (string[])Vars.acadList[0];
+                            regfu.doUnInstall(vals[1], vals[2]);
+                        }
+
+                        foreach (string j in deletefilenames)
+                        {
+                            deletefileinfo = new FileInfo(pickedPath + "\\" + j);
+                            updateStatus("Deleting File : " + deletefileinfo.Name);
+                            if (deletefileinfo.Exists)
+                            {
+                                deletefileinfo.Delete();
+                            }
+                            ThreadStart hh3Start = () => SetProgressBarValue(progressBar1, fileindex * 100.0 / filescount * 1.0);
+                            Thread startworker3 = new Thread(hh3Start);
+                            startworker3.Start();
+
+                            fileindex++;
+
+                            deletefileinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + j);
+                            if (deletefileinfo.Exists && j.ToLower() != "brandui.dll")
+                            {
+                                deletefileinfo.Delete();
+                            }
+                        }
+                        for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
+                        {
+                            RFunct.DeleteSubKeyTree(Registry.LocalMachine, location, Vars.vvsdirektVersionPrevious[i]);
+                        }
+
+                        RFunct.DeleteSubKeyTree(Registry.LocalMachine, location, Vars.vvsdirektVersion);
+                    }
+                    catch (IOException ex)
+                    {
+                        Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        break;
+                    }
+                    catch (UnauthorizedAccessException uex)
+                    {
+                        Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        return false;
+                    }
+                    catch (Exception ex)
+                    {
+                        Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                        Vars.UnInstallResult = false;
+                        this.Close();
+                        return false;
+                    }
+                }
+            }
+
+            try
+            {
+                FileInfo infoDeskFinfo = new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\" + Vars.vvsdirektVersion + ".lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Public Desktop\\" + Vars.vvsdirektVersion + ".lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Desktop\\" + Vars.vvsdirektVersion + ".lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                infoDeskFinfo = new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\" + Vars.brandcaptionVersion + ".lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                FileInfo infoDeskFinfo1 = new FileInfo(Vars.Windows + "Users\\Public\\Desktop\\" + Vars.brandcaptionVersion + ".lnk");
+                if (infoDeskFinfo1.Exists)
+                {
+                    infoDeskFinfo1.Delete();
+                }
+
+                for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
+                {
+                    infoDeskFinfo = new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\" + Vars.vvsdirektVersionPrevious[i] + ".lnk");
+                    if (infoDeskFinfo.Exists)
+                    {
+                        infoDeskFinfo.Delete();
+                    }
+
+                    infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Public Desktop\\" + Vars.vvsdirektVersionPrevious[i] + ".lnk");
+                    if (infoDeskFinfo.Exists)
+                    {
+                        infoDeskFinfo.Delete();
+                    }
+
+                    infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Desktop\\" + Vars.vvsdirektVersionPrevious[i] + ".lnk");
+                    if (infoDeskFinfo.Exists)
+                    {
+                        infoDeskFinfo.Delete();
+                    }
+                }
+                for (int i = 0; i < Vars.brandcaptionVersionPrevious.Length; i++)
+                {
+                    infoDeskFinfo = new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\" + Vars.brandcaptionVersionPrevious[i] + ".lnk");
+                    if (infoDeskFinfo.Exists)
+                    {
+                        infoDeskFinfo.Delete();
+                    }
+
+                    infoDeskFinfo1 = new FileInfo(Vars.Windows + "Users\\Public\\Desktop\\" + Vars.brandcaptionVersionPrevious[i] + ".lnk");
+                    if (infoDeskFinfo1.Exists)
+                    {
+                        infoDeskFinfo1.Delete();
+                    }
+                }
+
+                infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Public Desktop\\" + Vars.vvscaption + " Verktyg.lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                infoDeskFinfo = new FileInfo(Vars.Windows + "Users\\Public\\Desktop\\" + Vars.vvscaption + " Verktyg.lnk");
+                if (infoDeskFinfo.Exists)
+                {
+                    infoDeskFinfo.Delete();
+                }
+
+                uninstLogInfo.Delete();
+
+                DirectoryInfo infoStartFinfo = new DirectoryInfo(Vars.ProgramData + "\\Microsoft\\Windows\\Start Menu\\Programs\\IxdeRo\\" + Vars.vvscaption + "\\");
+                if (infoStartFinfo.Exists)
+                {
+                    FileInfo[] files = infoStartFinfo.GetFiles("*.lnk");
+                    foreach (FileInfo f in files)
+                    {
+                        f.Delete();
+                    }
+                    infoStartFinfo.Delete();
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                Vars.UnInstallResult = false;
+                this.Close();
+            }
+            updateStatus("");
+            Vars.UnInstallResult = true;
+
+            DirectoryInfo pdfwriterpath = new DirectoryInfo(infoinstFinfo.Directory.FullName + "\\IxdeRoPDFWriter");
+            if (pdfwriterpath.Exists)
+            {
+                FileInfo[] pdffiles = pdfwriterpath.GetFiles("*.*");
+                foreach (FileInfo f in pdffiles)
+                {
+                    f.Delete();
+                }
+            }
+            DirectoryInfo pdfwriterdriverpath = new DirectoryInfo(infoinstFinfo.Directory.FullName + "\\IxdeRoPDFWriter\\Driver");
+            if (pdfwriterdriverpath.Exists)
+            {
+                FileInfo[] pdffiles = pdfwriterdriverpath.GetFiles("*.*");
+                foreach (FileInfo f in pdffiles)
+                {
+                    f.Delete();
+                }
+            }
+            DirectoryInfo pdfwriterdriverx64path = new DirectoryInfo(infoinstFinfo.Directory.FullName + "\\IxdeRoPDFWriter\\Driver\\X64");
+            if (pdfwriterdriverx64path.Exists)
+            {
+                FileInfo[] pdffiles = pdfwriterdriverx64path.GetFiles("*.*");
+                foreach (FileInfo f in pdffiles)
+                {
+                    f.Delete();
+                }
+            }
+
+            if (pdfwriterdriverx64path.Exists) pdfwriterdriverx64path.Delete();
+            if (pdfwriterdriverpath.Exists) pdfwriterdriverpath.Delete();
+            if (pdfwriterpath.Exists) pdfwriterpath.Delete();
+
+            Vars.IsInstalledVersionis3xy = false;
+            Vars.IsInstalledVersionis2xy = false;
+            Vars.IsInstalledVersionis1xy = false;
+            if (getisnewversion(infoinstFinfo.Directory.FullName))
+            {
+                Vars.UnInstalledIxdeRoPath = infoinstFinfo.Directory.FullName;
+            }
+            else
+            {
+                Vars.IsInstalledVersionis3xy = true;
+            }
+
+            return Vars.UnInstallResult;
+        }
+
+        private bool getisnewversion(string path)
+        {
+            bool newversion = true;
+            if (File.Exists(path + "\\" + Vars.setupname + ".exe"))
+            {
+                FileVersionInfo fInfo2 = FileVersionInfo.GetVersionInfo(path + "\\" + Vars.setupname + ".exe");
+                string isolderproductname = fInfo2.FileDescription.ToLower().Replace(Vars.vvsdirektWithoutVersion.ToLower(), string.Empty);
+                if (isolderproductname.Trim().StartsWith("1."))
+                {
+                    newversion = false;
+                }
+                else if (isolderproductname.Trim().StartsWith("2."))
+                {
+                    newversion = false;
+                }
+                else if (isolderproductname.Trim().StartsWith("3."))
+                {
+                    newversion = false;
+                }
+            }
+            return newversion;
+        }
+
+        private void updateStatus (string p)
+        {
+            ThreadStart updatearegisterfile = () => UpdateProgress(p);
+            Thread starttd = new Thread(updatearegisterfile);
+            starttd.Start();
+        }
+
+        private void UpdateProgress (string msg)
+        {
+            bool isupdatedone = true;
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                lbl_Progress.SetValue(ContentProperty, msg);
+            }), null);
+        }
+
+        private void SetProgressBarMax(ProgressBar progressbar, int length)
+        {
+            bool isupdatedone = true;
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                progressbar.SetValue(ProgressBar.MaximumProperty, length);
+
+            }), null);
+        }
+
+        private void SetProgressBarValue(ProgressBar progressbar, double value)
+        {
+            bool isupdatedone = true;
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                progressbar.SetValue(ProgressBar.ValueProperty, value);
+
+            }), null);
+        }
+
+        private void UpdateProgressLayout(UI_UnInstallProgress uiprogress)
+        {
+            bool isupdatedone = true;
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                uiprogress.UpdateLayout();
+            }), null);
+        }
+    }
+}
