@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows.Forms;
 using Microsoft.Win32;
 
 namespace brandui
@@ -29,18 +30,15 @@ namespace brandui
 
         /// <summary>
         /// True while the registered licence holds or the trial runs; it then stores the days left
-        /// and today as the last use. False when the licence or trial has ended, the key is
-        /// black-listed, or the clock reads earlier than the last use.
+        /// and today as the last use. When the licence or trial has ended, the key is black-listed,
+        /// or the clock reads earlier than the last use, registration is offered instead.
         /// </summary>
         public bool Algorithm(string password, string regPath)
         {
             globalPath = regPath;
             RegistryKey key = Registry.CurrentUser.CreateSubKey(regPath);
             if (Convert.ToString(key.GetValue("Black")).ToLower() == "true")
-            {
-                GblVal.AppendLog("Algorithm: black-listed");
-                return false;
-            }
+                return Refuse("Algorithm: black-listed", password, regPath);
             DateTime today = DateTime.Today;
             DateTime install, lastUse;
             try
@@ -50,32 +48,22 @@ namespace brandui
             }
             catch (Exception e)
             {
-                GblVal.AppendLog("Algorithm: " + e.Message);
-                return false;
+                return Refuse("Algorithm: " + e.Message, password, regPath);
             }
             if (today < lastUse)
-            {
-                GblVal.AppendLog("Algorithm: the clock reads earlier than the last use");
-                return false;
-            }
+                return Refuse("Algorithm: the clock reads earlier than the last use", password, regPath);
             string daysLeft;
             if (Convert.ToString(key.GetValue("Registered")).ToLower() == "true" && !string.IsNullOrEmpty(password))
             {
                 daysLeft = dayDifPutPresent_3year();
                 if (daysLeft == "expired")
-                {
-                    GblVal.AppendLog("Algorithm: the licence has expired");
-                    return false;
-                }
+                    return Refuse("Algorithm: the licence has expired", password, regPath);
             }
             else
             {
                 int left = TrialDays - (int)(today - install).TotalDays;
                 if (left < 0)
-                {
-                    GblVal.AppendLog("Algorithm: the trial has ended");
-                    return false;
-                }
+                    return Refuse("Algorithm: the trial has ended", password, regPath);
                 daysLeft = left.ToString();
             }
             string use = GblVal.Encrypt(today.ToString("dd-MM-yyyy"));
@@ -87,6 +75,25 @@ namespace brandui
                 GblVal.IxdeRoReg.Use = use;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Logs the reason, black-lists the key and offers registration: true only when the
+        /// registration dialog then closes with OK.
+        /// </summary>
+        bool Refuse(string reason, string password, string regPath)
+        {
+            GblVal.AppendLog(reason);
+            blackList();
+            using (FrmDateInterrupt frm = new FrmDateInterrupt())
+            {
+                if (frm.ShowDialog() != DialogResult.Yes)
+                    return false;
+            }
+            using (SecureApp.Form1 form1 = new SecureApp.Form1(password, regPath))
+            {
+                return form1.ShowDialog() == DialogResult.OK;
+            }
         }
 
         /// <summary>
