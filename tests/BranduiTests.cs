@@ -51,10 +51,12 @@ public static class Host
         string dir = TestDir.Folder("brandui");
         foreach (string file in new[] { "properties.config", "IxdeRoBRANDLTLine.config", "CADdirekt_BRAND_Manual.pdf" })
             File.Copy(TestDir.Shipped(file), Path.Combine(dir, file));
-        Configuration config = ConfigurationManager.OpenExeConfiguration(typeof(BrandUIClass).Assembly.Location);
-        config.AppSettings.Settings["ParentModuleName"].Value = parentModule;
-        config.AppSettings.Settings["configPath"].Value = dir;
-        config.Save();
+        string configFile = typeof(BrandUIClass).Assembly.Location + ".config";
+        XmlDocument config = new XmlDocument();
+        config.Load(configFile);
+        config.SelectSingleNode("//appSettings/add[@key='ParentModuleName']/@value").Value = parentModule;
+        config.SelectSingleNode("//appSettings/add[@key='configPath']/@value").Value = dir;
+        config.Save(configFile);
         GblVal.ParentModuleName = parentModule;
         GblVal.AppPath = dir;
         return dir;
@@ -79,8 +81,9 @@ public sealed class DialogAnswer : IDisposable
                 if (!form.Visible || answered.Contains(form))
                     continue;
                 Seen.Add(form.GetType().Name + ": " + Text(form));
-                if (answer(form))
-                    answered.Add(form);
+                answered.Add(form);
+                if (!answer(form))
+                    answered.Remove(form);
             }
         };
         timer.Start();
@@ -230,5 +233,161 @@ public class BranduiManualTests
             Registry.LocalMachine.DeleteSubKeyTree(Uninstall + "\\Reader", false);
             Registry.LocalMachine.DeleteSubKeyTree(Uninstall + "\\Kalkyl", false);
         }
+    }
+}
+
+public class BranduiLicenceTests : IDisposable
+{
+    const string SettingsKey = "Software\\IxdeRoBRAND\\Settings";
+    const string UninstallKey = "Software\\wow6432node\\microsoft\\windows\\currentversion\\uninstall\\{57406ABE-89B7-4DC9-A508-A57DE68F245D}";
+    readonly string dir = Host.Configure("acad");
+
+    public BranduiLicenceTests()
+    {
+        Dispose();
+    }
+
+    static string Day(int fromToday)
+    {
+        return GblVal.Encrypt(DateTime.Today.AddDays(fromToday).ToString("dd-MM-yyyy"));
+    }
+
+    /// <summary>
+    /// An install whose registry and .sys file agree: the trial started installedDaysAgo, last used usedDaysAgo.
+    /// </summary>
+    void Install(int installedDaysAgo, int usedDaysAgo, string sysUse = null)
+    {
+        Dispose();
+        RegistryKey key = Registry.CurrentUser.CreateSubKey(SettingsKey);
+        key.SetValue("Install", Day(-installedDaysAgo));
+        key.SetValue("Use", Day(-usedDaysAgo));
+        key.SetValue("Registered", "false");
+        RegistryKey machine = Registry.LocalMachine.CreateSubKey(UninstallKey);
+        machine.SetValue("Install", Day(-installedDaysAgo));
+        machine.SetValue("Use", Day(-usedDaysAgo));
+        IxdeRoRegistry reg = new IxdeRoRegistry { Install = Day(-installedDaysAgo), Use = sysUse ?? Day(-usedDaysAgo), Registered = "false", WindowsUserName = Environment.UserDomainName + "\\" + Environment.UserName };
+        GblVal.SerialiseObject(reg, Path.Combine(dir, "IxdeRoBRAND.sys"));
+    }
+
+    string Black()
+    {
+        return Convert.ToString(Registry.CurrentUser.OpenSubKey(SettingsKey).GetValue("Black"));
+    }
+
+    string Log()
+    {
+        return File.ReadAllText(Path.Combine(dir, "Log.txt"));
+    }
+
+    /// <summary>
+    /// Says Yes or No to FrmDateInterrupt; in the registration dialog registers, then cancels; closes message boxes.
+    /// </summary>
+    static DialogAnswer User(DialogResult interrupt)
+    {
+        return new DialogAnswer(f =>
+        {
+            if (f is FrmDateInterrupt)
+                return DialogAnswer.Click(f, interrupt);
+            SecureApp.Form1 form1 = f as SecureApp.Form1;
+            if (form1 != null)
+            {
+                form1.BeginInvoke((Action)(() => { form1.btnRegister.PerformClick(); form1.btnCancel.PerformClick(); }));
+                return true;
+            }
+            f.Close();
+            return true;
+        });
+    }
+
+    public void Dispose()
+    {
+        Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+        Registry.LocalMachine.DeleteSubKeyTree(UninstallKey, false);
+    }
+
+    [Fact]
+    public void ValidateLicenseWithoutSysFileLogsBlackListsAndOffersRegistration()
+    {
+        using (DialogAnswer user = User(DialogResult.No))
+        {
+            Assert.Equal(1, Host.Call("ValidateLicense"));
+            Assert.Equal(new[] { "FrmDateInterrupt" }, user.Seen.Select(s => s.Split(':')[0]));
+        }
+        Assert.Contains("IxdeRoReg is null", Log());
+        Assert.Contains("regKey == null || regKeywinunintall == null", Log());
+        Assert.Contains("installvalue == null || installvalue == string.Empty", Log());
+        Assert.Equal("true", Black());
+    }
+
+    [Fact]
+    public void ValidateLicenseWithEndedTrialOffersRegistrationWhichIsRefused()
+    {
+        Install(31, 1);
+        using (DialogAnswer user = User(DialogResult.Yes))
+        {
+            Assert.Equal(1, Host.Call("ValidateLicense"));
+            Assert.Contains(user.Seen, s => s.Contains("Registreringstjänsten kunde inte nås"));
+            Assert.Contains(user.Seen, s => s.StartsWith("Form1"));
+        }
+        Assert.Contains("the trial has ended", Log());
+        Assert.Equal("true", Black());
+        Assert.NotEqual("true", Convert.ToString(Registry.CurrentUser.OpenSubKey(SettingsKey).GetValue("Registered")));
+    }
+
+    [Fact]
+    public void ValidateLicenseWhenSysFileAndRegistryDisagree()
+    {
+        Install(2, 1, Day(-2));
+        using (DialogAnswer user = User(DialogResult.No))
+        {
+            Assert.Equal(1, Host.Call("ValidateLicense"));
+            Assert.Single(user.Seen);
+        }
+        Assert.Contains("(usevalue != cadreg.Use)", Log());
+        Assert.DoesNotContain("(installvalue != cadreg.Install)", Log());
+        Assert.Equal("true", Black());
+    }
+
+    [Fact]
+    public void SecureRefusesEndedLicencesAndTurnedBackClocks()
+    {
+        Secure secure = new Secure { globalPath = SettingsKey };
+        Install(3, -2);
+        using (User(DialogResult.No))
+            Assert.False(secure.Algorithm("", SettingsKey));
+        Assert.Contains("the clock reads earlier than the last use", Log());
+        Assert.Equal("true", Black());
+
+        Install(400, 0);
+        RegistryKey key = Registry.CurrentUser.CreateSubKey(SettingsKey);
+        key.SetValue("Registered", "true");
+        Assert.Equal("error", secure.dayDifPutPresent_3year());
+        key.SetValue("RegisteredDate", Day(-366));
+        key.SetValue("TotalDays", "365");
+        Assert.Equal("expired", secure.dayDifPutPresent_3year());
+        using (User(DialogResult.No))
+            Assert.False(secure.Algorithm("nyckel", SettingsKey));
+        Assert.Contains("the licence has expired", Log());
+    }
+
+    [Fact]
+    public void RegisterProductOpensTheRegistrationDialogModalAndModelessAndIsRefused()
+    {
+        Install(1, 0);
+        using (DialogAnswer user = User(DialogResult.No))
+        {
+            Host.Call("RegisterProductStartMenu");
+            Assert.Contains(user.Seen, s => s.Contains("Registreringstjänsten kunde inte nås"));
+        }
+        Host.Call("RegisterProduct");
+        SecureApp.Form1 form = Application.OpenForms.OfType<SecureApp.Form1>().Single();
+        Assert.True(form.Visible);
+        using (DialogAnswer user = User(DialogResult.No))
+        {
+            form.btnRegister.PerformClick();
+            Assert.Contains(user.Seen, s => s.Contains("Registreringstjänsten kunde inte nås"));
+        }
+        form.Close();
+        Assert.Equal("false", Convert.ToString(Registry.CurrentUser.OpenSubKey(SettingsKey).GetValue("Registered")));
     }
 }
