@@ -122,7 +122,7 @@ namespace PelteTix
             {
                 this.btnTransfer.Enabled = false;
                 String str;
-                str = "Data Source=203.0.113.10;Initial Catalog=dokum_msdirekt;User ID=<db-user>;Password=<db-password>";
+                str = Properties.Settings.Default.LicenseDatabase;
                 SqlConnection myConnection = new SqlConnection(str);
                 try
                 {

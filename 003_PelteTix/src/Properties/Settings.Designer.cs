@@ -1,5 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Configuration;
+using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
 namespace PelteTix.Properties
@@ -13,6 +14,14 @@ namespace PelteTix.Properties
         public static Settings Default
         {
             get { return defaultInstance; }
+        }
+
+        [ApplicationScopedSetting]
+        [DebuggerNonUserCode]
+        [DefaultSettingValue("Data Source=127.0.0.1;Initial Catalog=dokum_msdirekt;User ID=<db-user>;Password=<db-password>")]
+        public string LicenseDatabase
+        {
+            get { return ((string)(this["LicenseDatabase"])); }
         }
     }
 }
