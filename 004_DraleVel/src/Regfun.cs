@@ -823,7 +823,7 @@ namespace DraleVel
                 // Print styles are not copied here. Each destination path is recorded in
                 // Vars.PrintStyleFolder for later copying, and only the first folder of a ';' list
                 // is used.
-                if (print != null && print != string.Empty && Vars.IsRepairMode != InstallMode.Install)
+                if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.Repair)
                 {
                     try
                     {
@@ -1291,7 +1291,7 @@ namespace DraleVel
                 }
                 // The print-style paths are recorded for later use, not copied. Only the first
                 // folder of the list counts, and the folder is created ahead of time.
-                if (print != null && print != string.Empty && Vars.IsRepairMode != InstallMode.Install)
+                if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.Repair)
                 {
                     try
                     {

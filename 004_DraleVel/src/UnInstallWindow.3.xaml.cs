@@ -22,7 +22,6 @@ namespace DraleVel
 	using brandui;
 	using DraleVel.Class;
 	using System.Windows.Threading;
-	using DraleVel.ServiceReference1;
 	using System.Globalization;
 	using System.Xml;
 
@@ -187,11 +186,11 @@ namespace DraleVel
 				try
 				{
 					objfrmgrid.regKey = regPath;
-					GblVal.set_IxdeRoLogFile(IxdeRoInstallationpath + "\\Log.txt");
+					GblVal.IxdeRoLogFile = IxdeRoInstallationpath + "\\Log.txt";
 					objfrmgrid.configfile = IxdeRoInstallationpath + "\\" + Vars.vvsfilename + "LT.config";
 					Vars.sysfilename = IxdeRoInstallationpath + "\\IxdeRoBRAND.sys";
 					objfrmgrid.sysfile = Vars.sysfilename;
-					GblVal.set_sysfilename(Vars.sysfilename);
+					GblVal.sysfilename = Vars.sysfilename;
 					this.Cursor = Cursors.Wait;
 					objfrmgrid.frmGridLoad();
 					this.Cursor = Cursors.Arrow;
@@ -654,7 +653,7 @@ namespace DraleVel
 				}
 				if (programIds.Length > licence.Split(',').Length)
 				{
-					string registeredDateEnc = GblVal.IxdeRoReg.get_RegisteredDate();
+					string registeredDateEnc = GblVal.IxdeRoReg.RegisteredDate;
 					DateTime registeredDate = DateTime.ParseExact(GblVal.Dycrypt(registeredDateEnc), "dd-MM-yyyy", CultureInfo.InvariantCulture);
 					DateTime expiryDate = registeredDate.AddDays(Convert.ToDouble(days));
 					lblMessage = "Licensens giltighetstid har uppdaterats.\nNytt Exp. Datum : " + expiryDate.ToString("yyyy-MM-dd");

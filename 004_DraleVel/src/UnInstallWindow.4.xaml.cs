@@ -9,14 +9,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Security.Principal;
 using Microsoft.Win32;
-using DraleVel.IxdeRoBackgroundWorkerPack;
 using System.Xml;
 using System.Globalization;
 using System.Net.NetworkInformation;
-using IxdeRo;
 using DraleVel.Class;
 using System.Management;
-using CADElDirekt_LT;
 using brandui;
 
 namespace DraleVel
@@ -112,9 +109,9 @@ namespace DraleVel
                     // fields not set here keep their stored values.
                     m_RegisterBL.DeSerialise1(IxdeRoInstallationpath + @"\" + Vars.eldirektfilename + ".sys");
                     LogBL.WriteLog("deserialise sys file");
-                    brandui.GblVal.IxdeRoReg.set_Expired("false");
+                    brandui.GblVal.IxdeRoReg.Expired = "false";
                     brandui.GblVal.IxdeRoReg.Registered = "true";
-                    brandui.GblVal.IxdeRoReg.set_TotalDays(TotalDays);
+                    brandui.GblVal.IxdeRoReg.TotalDays = TotalDays;
                     brandui.GblVal.IxdeRoReg.DaysLeft = (Convert.ToInt32(Vars.CurrentStatus) + 30).ToString();
                     m_RegisterBL.Serialise(IxdeRoInstallationpath + @"\" + Vars.eldirektfilename + ".sys", brandui.GblVal.IxdeRoReg);
                     LogBL.WriteLog("serialise sys file");
@@ -284,7 +281,7 @@ namespace DraleVel
             System.CodeDom.Compiler.CompilerParameters compilerParams = new System.CodeDom.Compiler.CompilerParameters();
             compilerParams.GenerateInMemory = false;
             compilerParams.GenerateExecutable = false;
-            compilerParams.OutputAssembly = GblVal.get_AppPath() + @"\" + GblVal.brandfilename + "LTCls.dll";
+            compilerParams.OutputAssembly = GblVal.AppPath + @"\" + GblVal.brandfilename + "LTCls.dll";
             //  Write the Assembly DLL File       
 
             System.CodeDom.Compiler.CompilerResults results = provider.CompileAssemblyFromSource(compilerParams, sourceCode);
@@ -313,11 +310,11 @@ namespace DraleVel
 
             // When the registered date or total days are empty in the .sys data, they are filled
             // from the registry value of the same name.
-            if (brandui.GblVal.IxdeRoReg.get_RegisteredDate() == null || brandui.GblVal.IxdeRoReg.get_RegisteredDate() == string.Empty)
+            if (brandui.GblVal.IxdeRoReg.RegisteredDate == null || brandui.GblVal.IxdeRoReg.RegisteredDate == string.Empty)
             {
-                brandui.GblVal.IxdeRoReg.set_RegisteredDate((string)rkCurrentUser.GetValue("RegisteredDate"));
+                brandui.GblVal.IxdeRoReg.RegisteredDate = (string)rkCurrentUser.GetValue("RegisteredDate");
             }
-            string Install = brandui.GblVal.IxdeRoReg.get_RegisteredDate();
+            string Install = brandui.GblVal.IxdeRoReg.RegisteredDate;
             GblVal.AppendLog("string Install = " + Install);
             DateTime date2End = DateTime.ParseExact(brandui.GblVal.Dycrypt(Install), "dd-MM-yyyy", CultureInfo.InvariantCulture);
             TimeSpan dateDifference = date1Start.Subtract(date2End);
@@ -337,13 +334,13 @@ namespace DraleVel
             GblVal.AppendLog("after save use value in registry = " + Use + ", value in sysfile = " + GblVal.IxdeRoReg.Use);
 
 
-            if (brandui.GblVal.IxdeRoReg.get_TotalDays() == null || brandui.GblVal.IxdeRoReg.get_TotalDays() == string.Empty)
+            if (brandui.GblVal.IxdeRoReg.TotalDays == null || brandui.GblVal.IxdeRoReg.TotalDays == string.Empty)
             {
-                brandui.GblVal.IxdeRoReg.set_TotalDays((string)rkCurrentUser.GetValue("TotalDays"));
+                brandui.GblVal.IxdeRoReg.TotalDays = (string)rkCurrentUser.GetValue("TotalDays");
             }
             // Total days come from the .sys data, falling back to the registry; a non-numeric
             // value throws here.
-            Int32 totaldaysfromsys = Convert.ToInt32(brandui.GblVal.IxdeRoReg.get_TotalDays());
+            Int32 totaldaysfromsys = Convert.ToInt32(brandui.GblVal.IxdeRoReg.TotalDays);
             if (result1 < 0)
                 return "Error";
             else
@@ -421,9 +418,9 @@ namespace DraleVel
         private void SyncWithDatabase(string abc, string registered, FileInfo cfg)
         {
             RegistryKey rkCurrentUser = Registry.CurrentUser.CreateSubKey(abc);
-            String totaldayslocal = GblVal.IxdeRoReg.get_TotalDays();
+            String totaldayslocal = GblVal.IxdeRoReg.TotalDays;
             XmlDocument doc = new XmlDocument();
-            GblVal.set_AppPath(cfg.Directory.FullName);
+            GblVal.AppPath = cfg.Directory.FullName;
             doc.Load(cfg.Directory.FullName + @"\" + Vars.vvsfilename + "LT.config");
             RegisterBL m_RegisterBL = new RegisterBL();
             m_RegisterBL.DeSerialise(cfg.Directory.FullName + @"\" + Vars.eldirektfilename + ".sys");
@@ -444,12 +441,12 @@ namespace DraleVel
                         {
                             frmIsAddress m = new frmIsAddress();
                             m.ShowDialog();
-                            totaldays = GblVal.IxdeRoReg.get_TotalDays();
+                            totaldays = GblVal.IxdeRoReg.TotalDays;
                         }
                         else
                         {
                             totaldays = m_GetLicenseBL.gettotaldays(GblVal.IxdeRoReg.SerialKey);
-                            string totaldaysCurrent = GblVal.IxdeRoReg.get_TotalDays();
+                            string totaldaysCurrent = GblVal.IxdeRoReg.TotalDays;
                             bool isTotaldaysChanged = false;
                             // The sync date is recorded before the DLL is regenerated and the
                             // subscriptions are updated.
@@ -463,7 +460,7 @@ namespace DraleVel
                             updateSubscriptions(GblVal.IxdeRoReg.SerialKey);
                             if (isTotaldaysChanged)
                             {
-                                string regdate = GblVal.IxdeRoReg.get_RegisteredDate();
+                                string regdate = GblVal.IxdeRoReg.RegisteredDate;
                                 DateTime date2End = DateTime.ParseExact(GblVal.Dycrypt(regdate), "dd-MM-yyyy", CultureInfo.InvariantCulture);
                                 DateTime datedaysleft = date2End.AddDays(Convert.ToDouble(totaldays));
                                 string daysleft = datedaysleft.ToString("yyyy-MM-dd");
@@ -472,12 +469,12 @@ namespace DraleVel
                     }
                     else
                     {
-                        totaldays = GblVal.IxdeRoReg.get_TotalDays();
+                        totaldays = GblVal.IxdeRoReg.TotalDays;
                     }
                 }
                 else
                 {
-                    totaldays = GblVal.IxdeRoReg.get_TotalDays();
+                    totaldays = GblVal.IxdeRoReg.TotalDays;
                     // Without a network, the DLL is regenerated from the total days read at entry
                     // when the current value is null.
                     if (totaldays == null && totaldayslocal != null && totaldayslocal != string.Empty)
@@ -488,17 +485,17 @@ namespace DraleVel
                 }
                 // The config and the .sys file are rewritten only when the total days actually
                 // changed.
-                if (totaldays != GblVal.IxdeRoReg.get_TotalDays())
+                if (totaldays != GblVal.IxdeRoReg.TotalDays)
                 {
-                    GblVal.IxdeRoReg.set_TotalDays(totaldays);
-                    tn_TotalDays.Attributes["value"].Value = GblVal.IxdeRoReg.get_TotalDays();
+                    GblVal.IxdeRoReg.TotalDays = totaldays;
+                    tn_TotalDays.Attributes["value"].Value = GblVal.IxdeRoReg.TotalDays;
                     doc.Save(cfg.Directory.FullName + @"\" + Vars.vvsfilename + "LT.config");
                     m_RegisterBL.Serialise(cfg.Directory.FullName + @"\" + Vars.eldirektfilename + ".sys", GblVal.IxdeRoReg);
                 }
             }
             // The registry always receives the final total days, whether or not the licence is
             // registered.
-            rkCurrentUser.SetValue("TotalDays", GblVal.IxdeRoReg.get_TotalDays());
+            rkCurrentUser.SetValue("TotalDays", GblVal.IxdeRoReg.TotalDays);
         }
         private string[] GetSubscriptionsFromDll()
         {

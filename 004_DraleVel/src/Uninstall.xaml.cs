@@ -295,7 +295,7 @@ namespace DraleVel
                 {
                     richtxt.AppendText(System.Environment.NewLine + msg);
                     richtxt.ScrollToEnd();
-                    richtxt.Refresh();
+                    richtxt.UpdateLayout();
 
                 }), null);
             }
@@ -322,7 +322,7 @@ namespace DraleVel
                 {
                     richtxt.AppendText(msg);
                     richtxt.ScrollToEnd();
-                    richtxt.Refresh();
+                    richtxt.UpdateLayout();
 
                 }), null);
             }

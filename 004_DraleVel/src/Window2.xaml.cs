@@ -14,7 +14,7 @@ using Microsoft.Win32;
 using System.Management;
 using System.Windows.Threading;
 using System.Runtime.Remoting.Messaging;
-using Class;
+using DraleVel.Class;
 using System.Security.AccessControl;
 using System.Security.Cryptography;
 
@@ -598,7 +598,7 @@ namespace DraleVel
                 // between the two steps.
                 MainWindow window = new MainWindow();
                 window.Show();
-                this.getInstance().Close();
+                getInstance().Close();
             }), null);
         }
 

@@ -1,0 +1,10 @@
+namespace brandui
+{
+    public enum BDialogResult
+    {
+        OK,
+        Yes,
+        No,
+        Cancel
+    }
+}

@@ -1,0 +1,9 @@
+namespace DraleVel
+{
+    public enum InstallMode
+    {
+        Install,
+        Repair,
+        UnInstall
+    }
+}

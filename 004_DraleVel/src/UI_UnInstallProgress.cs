@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace DraleVel
+{
+    public class UI_UnInstallProgress : UserControl
+    {
+    }
+}
