@@ -1,0 +1,98 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using DraleVel;
+using Microsoft.Win32;
+using Xunit;
+
+public class DraleVelTests
+{
+    const string Root = @"SOFTWARE\DraleVelTest";
+
+    static void Product(string key, string name, string value, string location = null)
+    {
+        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
+        {
+            if (name != null) k.SetValue(name, value);
+            if (location != null) k.SetValue("Location", location);
+        }
+    }
+
+    [Fact]
+    public void DoAutoCADListsInstalledCADProductsAndSkipsAbsentOnes()
+    {
+        try
+        {
+            Product(Root + @"\Autodesk\AutoCAD LT\R20", "ProductName", "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015 ");
+            Product(Root + @"\Autodesk\AutoCAD LT\R21", "ProductName", "AutoCAD LT 2016");
+            Product(Root + @"\ProgeSoft\progeCAD\R13", "CurDir", @"C:\Program Files\progeCAD 2013 Professional");
+            Product(Root + @"\ZWSOFT\ZWCAD\2020", null, null, @"C:\Program Files\ZWCAD 2020");
+            Product(Root + @"\ZWSOFT\ZWCAD\2020\en-US", null, null);
+            Vars.IsRepairMode = InstallMode.Install;
+            Vars.acadList = new ArrayList();
+            Regfun regfun = new Regfun();
+
+            regfun.doAutoCAD(Root + @"\Autodesk\AutoCAD LT\R20");
+            regfun.doAutoCAD(Root + @"\ProgeSoft\progeCAD\R13");
+            regfun.doAutoCAD(Root + @"\ZWSOFT\ZWCAD\2020");
+            regfun.doAutoCAD(Root + @"\Autodesk\AutoCAD\R24");
+
+            string[][] list = Vars.acadList.Cast<string[]>().ToArray();
+            Assert.Equal(3, list.Length);
+            Assert.Equal(new[] { "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015", Root + @"\Autodesk\AutoCAD LT\R20" }, list[0].Take(3), StringComparer.OrdinalIgnoreCase);
+            Assert.EndsWith("progeCAD 2013 Professional", list[1][0]);
+            Assert.Equal(Root + @"\ProgeSoft\progeCAD\R13", list[1][2], true);
+            Assert.EndsWith("ZWCAD 2020", list[2][0]);
+            Assert.Equal(new[] { @"C:\Program Files\ZWCAD 2020", Root + @"\ZWSOFT\ZWCAD\2020" }, list[2].Skip(1).Take(2), StringComparer.OrdinalIgnoreCase);
+        }
+        finally
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(Root, false);
+        }
+    }
+
+    [Fact]
+    public void ReturnFileHoldsTheEncodedSerialAndReadsBack()
+    {
+        string file = Path.Combine(TestDir.Folder("cde"), "SendToIxdeRoSupport.cde");
+        BinaryReadWriteClass brw = new BinaryReadWriteClass();
+        Assert.Equal(string.Empty, brw.ReadBinary(file));
+        using (RegistryKey k = Registry.CurrentUser.CreateSubKey(Vars.HKEY_CURRENT_USER_SETTINGS))
+        {
+            object before = k.GetValue("SerialKey");
+            try
+            {
+                k.SetValue("SerialKey", "BRD-1234-5678");
+                brw.WriteBinary(file);
+            }
+            finally
+            {
+                if (before == null) k.DeleteValue("SerialKey"); else k.SetValue("SerialKey", before);
+            }
+        }
+        string read = brw.ReadBinary(file);
+        Assert.NotEqual("BRD-1234-5678", read);
+        Assert.Equal("BRD-1234-5678", brandui.GblVal.Dycrypt(read));
+    }
+
+    [Fact]
+    public void UpdateCheckReportsConnectionErrorNewVersionAndNoUpdate()
+    {
+        Vars.SetupVersion = "5.0";
+        Vars.UpdateManifestAddress = "http://127.0.0.1:1/IxdeRoBRAND.manifest";
+        Assert.Equal(UpdateStatus.ConnectionError, UpdaterBL.CheckForUpdate((a, n, d) => { }));
+
+        string manifest = Path.Combine(TestDir.Folder("manifest"), "IxdeRoBRAND.manifest");
+        Vars.UpdateManifestAddress = manifest;
+        Version shown = null;
+        new XDocument(new XElement("manifest", new XElement("version", "5.1"), new XElement("date", "2024-03-07"))).Save(manifest);
+        Assert.Equal(UpdateStatus.NewVersionAvailable, UpdaterBL.CheckForUpdate((a, n, d) => shown = n));
+        Assert.Equal(new Version(5, 1), shown);
+
+        new XDocument(new XElement("manifest", new XElement("version", "5.0"), new XElement("date", "2024-03-07"))).Save(manifest);
+        Assert.Equal(UpdateStatus.NoUpdate, UpdaterBL.CheckForUpdate((a, n, d) => shown = null));
+        Assert.NotNull(shown);
+    }
+}
