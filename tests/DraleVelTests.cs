@@ -2,9 +2,12 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using DraleVel;
 using Microsoft.Win32;
+using brandui;
 using Xunit;
 
 public class DraleVelTests
@@ -94,5 +97,64 @@ public class DraleVelTests
         new XDocument(new XElement("manifest", new XElement("version", "5.0"), new XElement("date", "2024-03-07"))).Save(manifest);
         Assert.Equal(UpdateStatus.NoUpdate, UpdaterBL.CheckForUpdate((a, n, d) => shown = null));
         Assert.NotNull(shown);
+    }
+
+    [Fact]
+    public void SysFileIsReadIntoGblValAndAbsentFileLeavesNull()
+    {
+        string sys = Path.Combine(TestDir.Folder("sys"), "IxdeRoBRAND.sys");
+        RegisterBL reg = new RegisterBL();
+        reg.Serialise(sys, new IxdeRoRegistry { SerialKey = "BRD-1", TotalDays = "365" });
+        reg.DeSerialise1(sys);
+        Assert.Equal("365", GblVal.IxdeRoReg.TotalDays);
+        reg.DeSerialise1(sys + ".saknas");
+        Assert.Null(GblVal.IxdeRoReg);
+    }
+
+    [Fact]
+    public void EmbeddedBranduiIsWrittenOut()
+    {
+        string dest = Path.Combine(TestDir.Folder("res"), "brandui.dll");
+        new Copyfile().readResDest("brandui.dll", dest, typeof(Vars).Assembly);
+        Assert.Equal("brandui", AssemblyName.GetAssemblyName(dest).Name);
+    }
+
+    [Fact]
+    public void MaintenanceEditorSavesWhatTheUserChanged()
+    {
+        string dir = TestDir.Folder("grid");
+        string config = Path.Combine(dir, "IxdeRoBRANDLT.config");
+        File.WriteAllText(config, "<configuration><appSettings><add key=\"TotalDays\" value=\"30\" /><add key=\"Registered\" value=\"true\" /></appSettings></configuration>");
+        string sys = Path.Combine(dir, "IxdeRoBRAND.sys");
+        GblVal.SerialiseObject(new IxdeRoRegistry { SerialKey = "BRD-1", TotalDays = "30" }, sys);
+        const string key = @"Software\DraleVelTest";
+        RFunct.WriteValue(Registry.CurrentUser, key, "DaysLeft", "30");
+        try
+        {
+            frmGrid grid = new frmGrid { regKey = key, configfile = config, sysfile = sys };
+            grid.frmGridLoad();
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += (o, e) =>
+            {
+                timer.Stop();
+                foreach (DataGridViewRow row in grid.Controls.OfType<DataGridView>().First().Rows)
+                    if ((string)row.Cells[1].Value == "DaysLeft" || (string)row.Cells[1].Value == "TotalDays")
+                        row.Cells[2].Value = "60";
+                grid.Controls.OfType<FlowLayoutPanel>().First().Controls.OfType<Button>().First(b => b.Text == "Spara").PerformClick();
+            };
+            timer.Start();
+            Assert.Equal(DialogResult.OK, grid.ShowDialog());
+            Assert.Equal("60", RFunct.ReadValue(Registry.CurrentUser, key, "DaysLeft"));
+            string saved = File.ReadAllText(config);
+            Assert.Contains("key=\"TotalDays\" value=\"60\"", saved);
+            Assert.Contains("key=\"Registered\" value=\"true\"", saved);
+            IxdeRoRegistry reg = GblVal.DeserialiseObject<IxdeRoRegistry>(sys);
+            Assert.Equal("60", reg.TotalDays);
+            Assert.Equal("BRD-1", reg.SerialKey);
+        }
+        finally
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(key, false);
+        }
     }
 }

@@ -5,7 +5,7 @@ using brandui;
 namespace DraleVel
 {
     /// <summary>
-    /// Message window with Ja/Nej buttons, or only OK.
+    /// Message window with Ja/Nej buttons, or only OK. A button hides it, which ends ShowDialog; the caller closes it.
     /// </summary>
     public class frmYesNo2WPF : Window
     {
@@ -42,7 +42,7 @@ namespace DraleVel
         private void AddButton(string text, BDialogResult result)
         {
             Button button = new Button { Content = text, Width = 80, Margin = new Thickness(6) };
-            button.Click += (s, e) => { Result = result; Close(); };
+            button.Click += (s, e) => { Result = result; Hide(); };
             buttons.Children.Add(button);
         }
     }
