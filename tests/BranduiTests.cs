@@ -391,3 +391,62 @@ public class BranduiLicenceTests : IDisposable
         Assert.Equal("false", Convert.ToString(Registry.CurrentUser.OpenSubKey(SettingsKey).GetValue("Registered")));
     }
 }
+
+public class BranduiMainDialogTests
+{
+    [Fact]
+    public void MainDialogOkAppliesHeightAndSystemNameToTheHostAndCProperties()
+    {
+        string dir = Host.Configure("icad");
+        Host.SetVar("LTSCALE", 100);
+        GblVal.MainTabIndex = 0;
+        GblVal.brand = "Brandklass EI";
+        GblVal.klass = "30";
+        using (new DialogAnswer(f =>
+        {
+            frmMain main = f as frmMain;
+            if (main == null)
+            {
+                f.Close();
+                return true;
+            }
+            main.BeginInvoke((Action)(() =>
+            {
+                main.cmbTextHeight.SelectedItem = "Texthöjd 5,0 mm";
+                main.txtSysName.Text = "Sprinkler EI30";
+                main.btnOK.PerformClick();
+            }));
+            return true;
+        }))
+        {
+            BrandUIClass.RunUI();
+        }
+        string saved = File.ReadAllText(Path.Combine(dir, "cproperties.config"));
+        Assert.Contains("ENV=\"SysNameEI30\" VALUE=\"Sprinkler EI30\"", saved);
+        Assert.Contains("ENV=\"BTEXTHOJD\" VALUE=\"Texthöjd 5,0 mm\"", saved);
+        Assert.Contains("ENV=\"SysNameEI60\" VALUE=\"EI 60\"", saved);
+        Assert.Equal("Sprinkler EI30", Host.Env("SysNameEI30"));
+        Assert.Equal("5", Host.Env("BHDTEXT"));
+        Assert.Equal("100", Host.Var("LTSCALE"));
+        Assert.Equal("500", Host.Var("TEXTSIZE"));
+    }
+
+    [Fact]
+    public void RunUIOpensOnTheGivenTabAndFireClass()
+    {
+        Host.Configure("acad");
+        string shown = null;
+        using (new DialogAnswer(f =>
+        {
+            frmMain main = (frmMain)f;
+            shown = main.tabMain.SelectedIndex + " " + main.cmbBrand.Text + " " + main.cmbKlass.Text + " " + main.txtSysName.Text;
+            main.BeginInvoke((Action)(() => main.btnCancel.PerformClick()));
+            return true;
+        }))
+        {
+            Host.Call("RunUI", 1, "Brandklass REI", "60C");
+        }
+        Assert.Equal("1 Brandklass REI 60C REI 60C", shown);
+        Assert.False(File.Exists(Path.Combine(GblVal.AppPath, "cproperties.config")));
+    }
+}
