@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -112,7 +111,6 @@ public sealed class DialogAnswer : IDisposable
 
 public class BranduiTests
 {
-    const string SettingsKey = "Software\\IxdeRoBRAND\\Settings";
 
     [Fact]
     public void SetDefaultSettingsAddsTextStylesAndAppliesCPropertiesToTheHost()
