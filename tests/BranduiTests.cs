@@ -111,7 +111,6 @@ public sealed class DialogAnswer : IDisposable
 
 public class BranduiTests
 {
-
     [Fact]
     public void SetDefaultSettingsAddsTextStylesAndAppliesCPropertiesToTheHost()
     {
