@@ -359,8 +359,11 @@ public class BranduiLicenceTests : IDisposable
         RegistryKey key = Registry.CurrentUser.CreateSubKey(SettingsKey);
         key.SetValue("Registered", "true");
         Assert.Equal("error", secure.dayDifPutPresent_3year());
-        key.SetValue("RegisteredDate", Day(-366));
         key.SetValue("TotalDays", "365");
+        key.SetValue("RegisteredDate", Day(-375));
+        Assert.True(secure.Algorithm("nyckel", SettingsKey));
+        Assert.Equal("20", Convert.ToString(key.GetValue("DaysLeft")));
+        key.SetValue("RegisteredDate", Day(-396));
         Assert.Equal("expired", secure.dayDifPutPresent_3year());
         using (User(DialogResult.No))
             Assert.False(secure.Algorithm("nyckel", SettingsKey));
@@ -384,7 +387,8 @@ public class BranduiLicenceTests : IDisposable
             form.btnRegister.PerformClick();
             Assert.Contains(user.Seen, s => s.Contains("Registreringstjänsten kunde inte nås"));
         }
-        form.Close();
+        form.btnCancel.PerformClick();
+        Assert.Empty(Application.OpenForms.OfType<SecureApp.Form1>());
         Assert.Equal("false", Convert.ToString(Registry.CurrentUser.OpenSubKey(SettingsKey).GetValue("Registered")));
     }
 }

@@ -1,8 +1,9 @@
-// Stand-in for the CAD program: loads brandui.exe, calls one exported entry point by name, then prints the host's variables.
+// Stand-in for the CAD program: loads brandui.exe, calls one exported entry point by name, runs the message loop while a form it left open stays, then prints the host's variables.
 using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
 static class HostExample
 {
@@ -23,6 +24,9 @@ static class HostExample
         if (entry.GetParameters().Length == 3)
             parameters = new object[] { Convert.ToInt32(args[1]), args[2], args[3] };
         object result = entry.Invoke(null, parameters);
+        // The CAD program keeps its message loop running, so a modeless dialog stays until closed.
+        while (Application.OpenForms.Count > 0)
+            Application.Run(Application.OpenForms[0]);
         Console.WriteLine(args[0] + " returned " + (result ?? "nothing"));
         cadhost_dump();
         return 0;

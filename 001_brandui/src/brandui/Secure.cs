@@ -97,15 +97,16 @@ namespace brandui
         }
 
         /// <summary>
-        /// Days left of the registered licence (RegisteredDate plus TotalDays), "expired" when
-        /// they have run out, "error" when the key does not hold them.
+        /// Days left of the registered licence (RegisteredDate plus TotalDays) plus the 30-day
+        /// extension, "expired" when the extension has run out too, "error" when the key does not
+        /// hold them.
         /// </summary>
         public string dayDifPutPresent_3year()
         {
             RegistryKey key = Registry.CurrentUser.OpenSubKey(globalPath);
             try
             {
-                int left = Convert.ToInt32(key.GetValue("TotalDays")) - (int)(DateTime.Today - ReadDate(key, "RegisteredDate")).TotalDays;
+                int left = Convert.ToInt32(key.GetValue("TotalDays")) - (int)(DateTime.Today - ReadDate(key, "RegisteredDate")).TotalDays + 30;
                 return left < 0 ? "expired" : left.ToString();
             }
             catch (Exception)
