@@ -148,9 +148,9 @@ namespace DraleVel
         internal Label lbl_Header;
 
         /// <summary>
-        /// Builds the visual tree and wires handlers in one pass. Order of Children.Add matters: in
-        /// a Grid, later children render above earlier ones in the same cell, so the menu buttons,
-        /// footer and header added last sit over the panels added first. FinishTransferRepair and
+        /// Builds the visual tree and wires handlers in one pass, then sets the texts, the rows and
+        /// the starting visibility. Order of Children.Add matters: in a Grid, later children render
+        /// above earlier ones in the same cell. FinishTransferRepair and
         /// FinishUpdates share FinishTransfer_Click, and the three OpenIxdeRoELLT buttons share
         /// one handler. The Hyperlink is an inline element, so it is hosted in a TextBlock.
         /// </summary>
@@ -351,7 +351,7 @@ namespace DraleVel
             lblRadioButtons.Children.Add(radioOtherComputerNoInternet);
             BtnMore = new Button();
             BtnMore.Click += BtnMore_Click;
-            lbl_lictransfer.Children.Add(lblRadioButtons);
+            gridUnInstall.Children.Add(lblRadioButtons);
             lbl_lictransfer.Children.Add(BtnMore);
             gridUnInstall.Children.Add(lbl_lictransfer);
 
@@ -456,6 +456,132 @@ namespace DraleVel
             lbl_Header = new Label();
             gridRegistera.Children.Add(lbl_Header);
             gridMain.Children.Add(gridRegistera);
+
+            // texts
+            Title = Vars.vvscaption;
+            Width = 760;
+            SizeToContent = SizeToContent.Height;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            lbl_main.Content = Vars.vvscaption;
+            lbl_main1.Content = "Avinstallation, ominstallation, uppdatering och flytt av licens";
+            lbl_main2.Content = "Välj vad ni vill göra.";
+            btn_Exit.Content = "Avsluta";
+            btn_register.Content = "Registrera";
+            btn_registered.Content = "Registrerad";
+            btn_transfer.Content = "Flytta";
+            btn_repair.Content = "Reparera";
+            btn_check_updates.Content = "Sök uppdateringar";
+            btn_uninstall.Content = "Avinstallera";
+            loginbutton.Content = "Logga in";
+            lblgridUpdateFailed.Content = "Uppdatering av " + Vars.vvscaption;
+            UpdatedSetupDownloadLink.Content = "Hämta uppdatering";
+            btn_transfer_lic.Content = "Exportera " + Vars.vvscaption + " licens";
+            FinishTransfer.Content = "Avsluta";
+            btnSaveFinishTransfer.Content = "Skapa returfil för licens";
+            btn_ExtendLic.Content = "Förläng licensperiod";
+            lbl_extend.Text = "Förläng licensperioden via IxdeRo Licens server.";
+            lblExtendLicense.Content = "Förläng licensperiod";
+            LicenseExtendLabelClose.Content = "Stäng";
+            lbl_uninstall.Content = "Avinstallera " + Vars.vvscaption;
+            btn_startapp.Content = "Starta " + Vars.vvscaption;
+            lbl_startapp.Content = "Startar CAD programmet med " + Vars.vvscaption + ".";
+            radioUninstallthisComputer.Content = "Avinstallera på denna dator";
+            radioUninstallOtherComputer.Content = "Avinstallera och flytta licensen till annan dator";
+            lbl_Status2.Content = "Vill ni fortsätta?";
+            btn_yes.Content = "Ja";
+            btn_no.Content = "Nej";
+            lblUninstall.Content = "Avinstallation pågår.";
+            radiothisComputer.Content = "Flytt av program till annan CAD plattform inom datorn";
+            radioOtherComputer.Content = "Flytt av licens till annan dator";
+            radioOtherComputerNoInternet.Content = "Flytt av licens till annan dator utan internet";
+            BtnMore.Content = "Mer information";
+            lbl_repair.Content = "Ominstallation av " + Vars.vvscaption + ".";
+            FinishTransferRepair.Content = "Avsluta";
+            OpenIxdeRoELLTRepair.Content = "Starta " + Vars.vvscaption;
+            lblCheckForUpdates.Content = "Sök efter uppdateringar av " + Vars.vvscaption + ".";
+            FinishUpdates.Content = "Avsluta";
+            OpenIxdeRoELLTUpdates.Content = "Starta " + Vars.vvscaption;
+            lbyesno.Content = "Nej avslutar programmet.";
+            btn_update_yes.Content = "Ja";
+            btn_update_no.Content = "Nej";
+            hyperlink.Inlines.Add("www.IxdeRo.example");
+            lbl_Header.Content = "Registrera " + Vars.vvscaption;
+
+            // rows: header, main buttons, working area, footer; in the working area gridUnInstall
+            // has a row for each RowIndex (0 extension, 1 transfer, 2 repair, 3 updates, 4 uninstall)
+            AddRows(gridMain, 4);
+            Grid.SetRow(grid_Buttons, 3);
+            foreach (UIElement area in new UIElement[] { parentgridLogin, parentgridUpdateFailed, parentgridTransferLic, alluninstallbuttons, parentUpdater, gridRegistera })
+                Grid.SetRow(area, 2);
+            Button[] mainButtons = { btn_registered, btn_register, btn_transfer, btn_repair, btn_check_updates, btn_uninstall };
+            for (int i = 0; i < mainButtons.Length; i++)
+            {
+                Grid.SetRow(mainButtons[i], 1);
+                mainButtons[i].Width = 130;
+                mainButtons[i].HorizontalAlignment = HorizontalAlignment.Left;
+                mainButtons[i].Margin = new Thickness(12 + 140 * Math.Max(i - 1, 0), 6, 0, 6);
+            }
+            AddRows(gridUnInstall, 5);
+            gridUnInstall.ColumnDefinitions.Add(new ColumnDefinition());
+            gridUnInstall.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            foreach (UIElement row1 in new UIElement[] { lbl_lictransfer, lblRadioButtons })
+                Grid.SetRow(row1, 1);
+            foreach (UIElement row2 in new UIElement[] { lbl_repair, FinishTransferRepair, OpenIxdeRoELLTRepair })
+                Grid.SetRow(row2, 2);
+            foreach (UIElement row3 in new UIElement[] { lblCheckForUpdates, FinishUpdates, OpenIxdeRoELLTUpdates })
+                Grid.SetRow(row3, 3);
+            foreach (UIElement row4 in new UIElement[] { gridOpenIxdeRoApp, griduninstall, griduninstallprogress })
+                Grid.SetRow(row4, 4);
+            foreach (Button finish in new Button[] { OpenIxdeRoELLTRepair, FinishTransferRepair, OpenIxdeRoELLTUpdates, FinishUpdates })
+            {
+                Grid.SetColumn(finish, 1);
+                finish.VerticalAlignment = VerticalAlignment.Top;
+                finish.Margin = new Thickness(6, 4, 6, 4);
+            }
+            FinishTransferRepair.Margin = FinishUpdates.Margin = new Thickness(6, 32, 6, 4);
+            AddRows(gridExtendLic, 3);
+            gridExtendLic.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            Grid.SetRow(lbl_registered_serialno, 1);
+            Grid.SetRow(lbl_register_, 2);
+            Grid.SetRow(lbl_registered_, 2);
+            Grid.SetColumn(gridExtendLic1, 1);
+            Grid.SetRowSpan(gridExtendLic1, 3);
+            gridOpenIxdeRoApp.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            Grid.SetColumn(griduninstallopencadapp, 1);
+            // the children of these grids stand one under the other
+            foreach (Grid stacked in new Grid[] { gridLogin, gridUpdateFailed, gridTransferLic, gridExtendLic1, griduninstallopencadapp, gridUpdating, gridcheckforupdate, grid_Top })
+            {
+                AddRows(stacked, stacked.Children.Count);
+                for (int i = 0; i < stacked.Children.Count; i++)
+                    Grid.SetRow(stacked.Children[i], i);
+            }
+            Grid.SetRowSpan(btn_Exit, grid_Top.Children.Count);
+            btn_Exit.HorizontalAlignment = HorizontalAlignment.Right;
+            btn_Exit.VerticalAlignment = VerticalAlignment.Top;
+            lblhyperlink.HorizontalAlignment = HorizontalAlignment.Right;
+            lblVersion.HorizontalAlignment = HorizontalAlignment.Center;
+            StackPanelFinishTransfer.Orientation = Orientation.Horizontal;
+            foreach (ProgressBar progress in new ProgressBar[] { progressBarExtendLic, progressBar1, progressBar2 })
+                progress.Height = 18;
+            // the updater opens over the uninstall panel, so it takes the window's own background
+            border0111.Background = SystemColors.WindowBrush;
+
+            // starting visibility: the panels that handlers show start hidden
+            foreach (UIElement shownLater in new UIElement[] { parentgridLogin, parentgridUpdateFailed, parentgridTransferLic, btn_transfer_lic, StackPanelFinishTransfer,
+                gridextendlicprogress, LicenseExtendLabel, lblUninstallRadioButtons, griduninstall, griduninstallprogress, lblRadioButtons,
+                FinishTransferRepair, OpenIxdeRoELLTRepair, FinishUpdates, OpenIxdeRoELLTUpdates, parentUpdater, gridUpdating, gridcheckforupdate, gridRegistera })
+                shownLater.Visibility = Visibility.Hidden;
+            lbl_ExtendLicMessage2.Visibility = Visibility.Collapsed;
+            speedtestprogress.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Adds rows sized to their content.
+        /// </summary>
+        private static void AddRows(Grid grid, int rows)
+        {
+            for (int i = 0; i < rows; i++)
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
         }
 
         #endregion
