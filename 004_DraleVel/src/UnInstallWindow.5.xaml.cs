@@ -521,17 +521,18 @@ namespace DraleVel
                 mainButtons[i].HorizontalAlignment = HorizontalAlignment.Left;
                 mainButtons[i].Margin = new Thickness(12 + 140 * Math.Max(i - 1, 0), 6, 0, 6);
             }
-            AddRows(gridUnInstall, 5);
+            UIElement[][] byRowIndex = {
+                new UIElement[] { gridExtendLic, gridextendlicprogress, speedtestprogress },
+                new UIElement[] { lbl_lictransfer, lblRadioButtons },
+                new UIElement[] { lbl_repair, FinishTransferRepair, OpenIxdeRoELLTRepair },
+                new UIElement[] { lblCheckForUpdates, FinishUpdates, OpenIxdeRoELLTUpdates },
+                new UIElement[] { gridOpenIxdeRoApp, griduninstall, griduninstallprogress } };
+            AddRows(gridUnInstall, byRowIndex.Length);
+            for (int row = 0; row < byRowIndex.Length; row++)
+                foreach (UIElement element in byRowIndex[row])
+                    Grid.SetRow(element, row);
             gridUnInstall.ColumnDefinitions.Add(new ColumnDefinition());
             gridUnInstall.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            foreach (UIElement row1 in new UIElement[] { lbl_lictransfer, lblRadioButtons })
-                Grid.SetRow(row1, 1);
-            foreach (UIElement row2 in new UIElement[] { lbl_repair, FinishTransferRepair, OpenIxdeRoELLTRepair })
-                Grid.SetRow(row2, 2);
-            foreach (UIElement row3 in new UIElement[] { lblCheckForUpdates, FinishUpdates, OpenIxdeRoELLTUpdates })
-                Grid.SetRow(row3, 3);
-            foreach (UIElement row4 in new UIElement[] { gridOpenIxdeRoApp, griduninstall, griduninstallprogress })
-                Grid.SetRow(row4, 4);
             foreach (Button finish in new Button[] { OpenIxdeRoELLTRepair, FinishTransferRepair, OpenIxdeRoELLTUpdates, FinishUpdates })
             {
                 Grid.SetColumn(finish, 1);
