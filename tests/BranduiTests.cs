@@ -171,6 +171,28 @@ public class BranduiTests
         new SetEnvBL().SetEnv(data);
         Assert.Equal("3.5", iutility.Properties.BHDTEXTVALUE);
         Assert.Equal("Texthöjd 2,7 mm", iutility.Properties.BTEXTHOJDVALUE);
+
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sv-SE");
+        try
+        {
+            data["BTEXTHOJD"] = "Texthöjd 2,5 mm";
+            new SetEnvBL().SetEnv(data);
+            Assert.Equal("250", Host.Var("TEXTSIZE"));
+
+            Host.Configure("icad");
+            Host.SetVar("LTSCALE", 0.5);
+            using (DialogAnswer answer = new DialogAnswer(f => { f.Close(); return true; }))
+            {
+                new SetEnvBL().SetEnv(data);
+                Assert.Empty(answer.Seen);
+            }
+            Assert.Equal("1.25", Host.Var("TEXTSIZE"));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     [Fact]

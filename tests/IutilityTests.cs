@@ -83,6 +83,7 @@ public class IutilityTests
 
         Assert.True(DLLWrapper.RemovePlineW(custom.Id, null));
         Assert.DoesNotContain(DLLWrapper.GetPlineWList(), p => p.IsCustom);
+        Assert.Equal(29, DLLWrapper.currentPlineWList.Count);
     }
 
     [Fact]
@@ -134,11 +135,14 @@ public class IutilityTests
     public void ConvertToDoubleQAcceptsBothDecimalMarks()
     {
         var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sv-SE");
         try
         {
-            Assert.Equal(2.7, GblVal.ConvertToDoubleQ("2.7"));
-            Assert.Equal(2.7, GblVal.ConvertToDoubleQ("2,7"));
+            foreach (string name in new[] { "sv-SE", "en-US" })
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+                Assert.Equal(2.7, GblVal.ConvertToDoubleQ("2.7"));
+                Assert.Equal(2.7, GblVal.ConvertToDoubleQ("2,7"));
+            }
         }
         finally
         {

@@ -126,8 +126,8 @@ namespace iutility
 
         /// <summary>
         /// Removes every PlineWidth whose Id matches case-insensitively, and returns false on any
-        /// failure. The value argument is not read. Entries without an Id attribute are dropped
-        /// too, since only nodes that have an Id are kept.
+        /// failure. The value argument is not read. Entries without an Id attribute (the built-in
+        /// widths) are kept.
         /// </summary>
         public static bool RemovePlineW(string Id, string value)
         {
@@ -142,12 +142,9 @@ namespace iutility
                 StringBuilder xmlList = new StringBuilder();
                 foreach (XmlNode textHeihgtnode in plineWNodeList)
                 {
-                    if (textHeihgtnode.Attributes["Id"] != null)
+                    if (textHeihgtnode.Attributes["Id"] == null || textHeihgtnode.Attributes["Id"].Value.ToLower() != Id.ToLower())
                     {
-                        if (textHeihgtnode.Attributes["Id"].Value.ToLower() != Id.ToLower())
-                        {
-                            xmlList.AppendLine(textHeihgtnode.OuterXml);
-                        }
+                        xmlList.AppendLine(textHeihgtnode.OuterXml);
                     }
                 }
                 // The file is loaded a second time so that the PlineWidths container can be
@@ -459,9 +456,7 @@ namespace iutility
                 object preferences = acadObject.GetType().InvokeMember("Preferences", BindingFlags.GetProperty, null, acadObject, null);
                 object files = preferences.GetType().InvokeMember("Files", BindingFlags.GetProperty, null, preferences, null);
                 string pathCollection = (string)files.GetType().InvokeMember("SupportPath", BindingFlags.GetProperty, null, files, null);
-                // This is a plain substring check: a longer path already on the list that contains
-                // AppPath also counts as present, and the folder is not added.
-                if (!pathCollection.Contains(GblVal.AppPath))
+                if (!pathCollection.Split(';').Contains(GblVal.AppPath))
                 {
                     pathCollection = pathCollection + ";" + GblVal.AppPath;
                     files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, new object[] { pathCollection });

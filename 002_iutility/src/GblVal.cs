@@ -28,8 +28,8 @@ namespace iutility
 		{
 			double d = 0d;
 			try{
-				d = Convert.ToDouble(value.Replace(".",CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator),
-					CultureInfo.CurrentCulture);
+				d = double.Parse(value.Replace(".",CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator),
+					NumberStyles.Float, CultureInfo.CurrentCulture);
 			}catch(Exception){
 				//Could not convert as double
 				try{

@@ -43,7 +43,7 @@ namespace iutility
 					String pageMsg = Messages.Get("FORMCE001");
 					log.ErrorLog(pageMsg);
 					String msg = 
-						System.DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + 
+						System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + 
 						" >> " + 
 						ex.Message + 
 						System.Environment.NewLine + 
@@ -170,7 +170,7 @@ namespace iutility
 			if(ex.MsgReplace == null) msg = GetMessage(ex.MsgCd);
 			else msg = GetMessage(ex.MsgCd, ex.MsgReplace);
 			
-			String sMsg = System.DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> "+msg + System.Environment.NewLine+ex.StackTrace+System.Environment.NewLine;
+			String sMsg = System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + " >> "+msg + System.Environment.NewLine+ex.StackTrace+System.Environment.NewLine;
 			ErrorLog(sMsg);
 		}
 		#endregion

@@ -184,13 +184,12 @@ namespace brandui
             str.Append(strValue);
             if (GblVal.ParentModuleName.ToLower().Equals("acad"))
             {
-                acedSetVar("LTSCALE", Convert.ToDouble(strValue));
+                acedSetVar("LTSCALE", iutility.GblVal.ConvertToDoubleQ(strValue));
                 acedSetEnv("BLTSCALEFACTOR", strValue);
             }
             else if (GblVal.ParentModuleName.ToLower().Equals("icad"))
             {
-                MessageBox.Show(strValue);
-                sds_SetVar("LTSCALE", Convert.ToDouble(strValue));
+                sds_SetVar("LTSCALE", iutility.GblVal.ConvertToDoubleQ(strValue));
                 sds_setenv("BLTSCALEFACTOR", strValue);
             }
             Properties.BLTSCALEFACTORVALUE = strValue;
@@ -282,10 +281,11 @@ namespace brandui
             {
                 StringBuilder ltscale = new StringBuilder(1000);
                 acedGetVar("LTScale", ltscale);
-                double dltscale = Convert.ToDouble(ltscale.ToString());
+                double dltscale = iutility.GblVal.ConvertToDoubleQ(ltscale.ToString());
                 // Example: LTSCALE 100 and height "2.5" give TEXTSIZE 250.
-                textSize = dltscale * Convert.ToDouble(Properties.BHDTEXTVALUE);
-                acedSetVar("TEXTSIZE", textSize);
+                textSize = dltscale * iutility.GblVal.ConvertToDoubleQ(Properties.BHDTEXTVALUE);
+                if (textSize > 0)
+                    acedSetVar("TEXTSIZE", textSize);
                 acedSetEnv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 acedSetEnv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
                 acedSetEnv(Properties.BTEXTHOJDENV, str);
@@ -294,11 +294,11 @@ namespace brandui
             {
                 StringBuilder ltscale = new StringBuilder(1000);
                 sds_GetVar("LTScale", ltscale);
-                // If LTSCALE fails to parse, dltscale stays 0 and TEXTSIZE is set to 0.
+                // If LTSCALE or the height fails to parse, textSize is 0 and TEXTSIZE is left as it was.
                 double dltscale = 0;
                 try
                 {
-                    dltscale = Convert.ToDouble(ltscale.ToString());
+                    dltscale = iutility.GblVal.ConvertToDoubleQ(ltscale.ToString());
                 }
                 catch (Exception ex)
                 {
@@ -306,13 +306,14 @@ namespace brandui
                 }
                 try
                 {
-                    textSize = dltscale * Convert.ToDouble(Properties.BHDTEXTVALUE);
+                    textSize = dltscale * iutility.GblVal.ConvertToDoubleQ(Properties.BHDTEXTVALUE);
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show("Set textsize " + ex.Message);
                 }
-                sds_SetVar("TEXTSIZE", textSize);
+                if (textSize > 0)
+                    sds_SetVar("TEXTSIZE", textSize);
                 sds_setenv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 sds_setenv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
                 sds_setenv(Properties.BTEXTHOJDENV, str);
