@@ -195,6 +195,7 @@ namespace DraleVel
             AsyncUnInstall del = (AsyncUnInstall)res.AsyncDelegate;
 
             bool returnresult = del.EndInvoke(ar);
+            if (!returnresult) return;
             ThreadStart updatearegisterfile = () => UpdateMainWindowAfterUninstall ("Uninstalled Successfully Completed");
             Thread starttd = new Thread(updatearegisterfile);
             starttd.Start();
@@ -253,7 +254,8 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Error: Saknar installations LOG fil. Avisntallation misslyckades", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                 Vars.UnInstallResult = false;
-                this.Close();
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                return false;
             }
 
             FileInfo uninstLogInfo = new FileInfo(UnstLogPath);
@@ -261,10 +263,16 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Saknar installations LOG fil. Några filer kunde inte avinstalleras.", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Information);
                 Vars.UnInstallResult = false;
-                this.Close();
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                return false;
             }
 
             FileInfo infoinstFinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + Vars.vvsfilename + ".in");
+            if (!infoinstFinfo.Exists)
+            {
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { EnvironmentExit("Error: Några filer har blivit modifierade eller raderade."); }), null);
+                return false;
+            }
             string line = String.Empty;
 
             using (StreamReader reader = new StreamReader(infoinstFinfo.FullName))
@@ -278,16 +286,10 @@ namespace DraleVel
                     }
                     catch (Exception ex)
                     {
-                        EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { EnvironmentExit("Error: Några filer har blivit modifierade eller raderade."); }), null);
                         return false;
                     }
                 }
-            }
-
-            if (!infoinstFinfo.Exists)
-            {
-                EnvironmentExit("Error: Några filer har blivit modifierade eller raderade.");
-                return false;
             }
 
                 string[] deletefilenames = {
@@ -352,7 +354,8 @@ namespace DraleVel
                         {
                             deletefileinfo.Delete();
                         }
-                        ThreadStart hh2Start = () => SetProgressBarValue(progressBar1, fileindex * 100.0 / filescount * 1.0);
+                        int currentindex = fileindex;
+                        ThreadStart hh2Start = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount * 1.0);
                         Thread startworker2 = new Thread(hh2Start);
                         startworker2.Start();
 
@@ -362,21 +365,21 @@ namespace DraleVel
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        this.Close();
-                        break;
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        return false;
                     }
                     catch (UnauthorizedAccessException uex)
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        this.Close();
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
                         return false;
                     }
                     catch (Exception ex)
                     {
                         Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                         Vars.UnInstallResult = false;
-                        this.Close();
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
                         return false;
                     }
 
@@ -413,7 +416,8 @@ namespace DraleVel
                             {
                                 deletefileinfo.Delete();
                             }
-                            ThreadStart hh3Start = () => SetProgressBarValue(progressBar1, fileindex * 100.0 / filescount * 1.0);
+                            int currentindex = fileindex;
+                            ThreadStart hh3Start = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount * 1.0);
                             Thread startworker3 = new Thread(hh3Start);
                             startworker3.Start();
 
@@ -436,26 +440,27 @@ namespace DraleVel
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        this.Close();
-                        break;
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        return false;
                     }
                     catch (UnauthorizedAccessException uex)
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        this.Close();
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
                         return false;
                     }
                     catch (Exception ex)
                     {
                         Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                         Vars.UnInstallResult = false;
-                        this.Close();
+                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
                         return false;
                     }
                 }
             }
 
+            Vars.UnInstallResult = true;
             try
             {
                 FileInfo infoDeskFinfo = new FileInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\" + Vars.vvsdirektVersion + ".lnk");
@@ -554,10 +559,9 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                 Vars.UnInstallResult = false;
-                this.Close();
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
             }
             updateStatus("");
-            Vars.UnInstallResult = true;
 
             DirectoryInfo pdfwriterpath = new DirectoryInfo(infoinstFinfo.Directory.FullName + "\\IxdeRoPDFWriter");
             if (pdfwriterpath.Exists)
