@@ -68,7 +68,7 @@ namespace DraleVel
 
         FileInfo psluninstFinfo = new FileInfo(UnstLogPath);
 
-        // Stored for CheckFilesIsInOpen, which does nothing while this is null.
+        // Stored for CheckFilesIsInOpen, which does nothing while this is null or its folder is gone.
         this.mpsluninstFinfo = psluninstFinfo;
 
         if (!psluninstFinfo.Exists)
@@ -118,25 +118,30 @@ namespace DraleVel
 
         bool isConfigUpdated = false;
 
-        if (File.Exists(psluninstexeFinfo.FullName.Replace(".exe", ".exe.config")))
+        try
         {
-          System.Configuration.Configuration appConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(psluninstexeFinfo.FullName);
-
-          // The installed config must hold both CompileDate and Version keys. A missing key
-          // throws, and the outer catch then starts cleanup.
-          ConfigCompileDate = appConfig.AppSettings.Settings["CompileDate"].Value;
-          Version = appConfig.AppSettings.Settings["Version"].Value;
-
-          // A newer compile date in this program than in the installed config triggers the
-          // transfer at the end of loading.
-          if (DateTime.Parse(Vars.ConfigCompileDate) > DateTime.Parse(ConfigCompileDate))
+          if (File.Exists(psluninstexeFinfo.FullName.Replace(".exe", ".exe.config")))
           {
-            isConfigUpdated = true;
+            System.Configuration.Configuration appConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(psluninstexeFinfo.FullName);
+
+            // The installed config must hold both CompileDate and Version keys. A missing key
+            // throws, and the outer catch then starts cleanup, after the placeholder is deleted.
+            ConfigCompileDate = appConfig.AppSettings.Settings["CompileDate"].Value;
+            Version = appConfig.AppSettings.Settings["Version"].Value;
+
+            // A newer compile date in this program than in the installed config triggers the
+            // transfer at the end of loading.
+            if (DateTime.Parse(Vars.ConfigCompileDate) > DateTime.Parse(ConfigCompileDate))
+            {
+              isConfigUpdated = true;
+            }
           }
         }
-
-        if (IsTempChanged)
-          File.Delete(psluninstexeFinfo.FullName);
+        finally
+        {
+          if (IsTempChanged)
+            File.Delete(psluninstexeFinfo.FullName);
+        }
 
         lblcompiledate.Content = ConfigCompileDate;
         lblVersion.Content = Version;
@@ -152,7 +157,7 @@ namespace DraleVel
           }
         }
 
-        this.lblStatus.Content = "{0} to version {1} from {2}";
+        this.lblStatus.Content = string.Format("{0} to version {1} from {2}", Vars.vvscaption, Version, ConfigCompileDate);
 
         bool showCopyReg = true;
         if (File.Exists(psluninstFinfo.Directory.FullName + "\\" + Vars.setupname + ".exe"))
@@ -355,6 +360,8 @@ namespace DraleVel
           {
             lbl_registered_.Content = "Licensperioden och förlängningsläget är nu slut";
           }
+
+          rkey1.Close();
         }
         catch (System.Exception)
         {
@@ -385,6 +392,7 @@ namespace DraleVel
         rkey1 = rkey1.CreateSubKey(Vars.HKEY_CURRENT_USER_SETTINGS);
 
         cadProgram = (string)rkey1.GetValue("CADProgram");
+        rkey1.Close();
       }
       catch (System.Exception)
       {
@@ -404,7 +412,7 @@ namespace DraleVel
 
     private void CheckFilesIsInOpen()
     {
-      if (mpsluninstFinfo == null) return;
+      if (mpsluninstFinfo == null || !mpsluninstFinfo.Directory.Exists) return;
 
       List<FileInfo> fiCheck = new List<FileInfo>();
       // The named patterns and the broad list below can overlap, so some files are checked twice.
@@ -515,6 +523,8 @@ namespace DraleVel
 
       if (rkey1.GetValue("Registered") == null)
         registered = string.Empty;
+
+      rkey1.Close();
 
       // A missing Registered value counts as unregistered. Only the text "true", in any case,
       // counts as registered.
@@ -695,7 +705,10 @@ namespace DraleVel
           return true;
         }
 
-        rkey.DeleteValue(KeyName);
+        using (rkey)
+        {
+          rkey.DeleteValue(KeyName);
+        }
 
         return true;
       }

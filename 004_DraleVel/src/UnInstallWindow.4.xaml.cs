@@ -681,9 +681,6 @@ namespace DraleVel
             parentgridTransferLic.Visibility = Visibility.Visible;
             StackPanelFinishTransfer.Visibility = Visibility.Hidden;
             OpenIxdeRoELLT.Content = "Avinstallera " + Vars.vvscaption;
-            // This adds a handler on every check; the Click handler in place stays, so a click
-            // runs both handlers.
-            OpenIxdeRoELLT.Click += new RoutedEventHandler(btn_uninstall_Click);
             TransferLicOtherComputer();
         }
 
