@@ -98,6 +98,12 @@ namespace DraleVel
                 }
             }
 
+            if (str3 == null)
+            {
+                System.Windows.Forms.MessageBox.Show("Error: Saknar installations LOG fil. Reparation misslyckades.", Vars.vvsdirektVersion);
+                UpdateMainWindow("Repair failed");
+                return;
+            }
 
             // The repair folder is the folder of the install log file. For example, a log at
             // "dir\sub\install.log" gives "dir\sub".
@@ -116,8 +122,8 @@ namespace DraleVel
                 return;
             }
 
-            // The lists are emptied before DoReg fills them. LoadProgess reads acadList[0], so
-            // DoReg has to leave at least one entry.
+            // The lists are emptied before DoReg fills them. LoadProgess reads the entry of the
+            // repair key, or acadList[0] when none matches, so DoReg has to leave at least one entry.
             Vars.acadList = new System.Collections.ArrayList();
             Vars.thirdPartyList = new System.Collections.ArrayList();
             Vars.thirdPartyCheck = new System.Collections.ArrayList();
@@ -127,8 +133,9 @@ namespace DraleVel
             if (Vars.IsRepairMode == InstallMode.Repair)
             {
                 string[] str;
+                int i;
 
-                for (int i = 0; i < Vars.acadList.Count; i++)
+                for (i = 0; i < Vars.acadList.Count; i++)
                 {
                     str = (string[])Vars.acadList[i];
 
@@ -138,17 +145,17 @@ namespace DraleVel
                     }
                 }
 
-                LoadProgess();
+                LoadProgess(i < Vars.acadList.Count ? i : 0);
 
             }
            
         }
 
-        private void LoadProgess()
+        private void LoadProgess(int index)
         {
-            // Only the first detected CAD entry is used. Its fields, as used here, are [0] product
+            // Only the CAD entry at index is used. Its fields, as used here, are [0] product
             // name, [1] product path and [2] the Uninstall registry key.
-            string[] str = (string[])Vars.acadList[0];
+            string[] str = (string[])Vars.acadList[index];
             // The major-version gate applies only when the product name contains both strings.
             // "Version number" is split on '.' and the first part must be 13 or more. For example,
             // "12.0.4" gives 12, so the repair stops. A non-numeric first part throws inside the
@@ -163,12 +170,14 @@ namespace DraleVel
                     if (Convert.ToInt32(array[0]) < 13)
                     {
                         System.Windows.Forms.MessageBox.Show("Dett är en äldre version av progeCAD. vänligen uppdatera till senaste version via menyn, Help -> Check for progeCAD update. Version för att installera " + Vars.vvscaption + " är progeCAD 2013", "Version för att installera " + Vars.vvscaption + " är progeCAD 2013");
+                        UpdateMainWindow("Repair failed");
                         return;
                     }
                 }
                 catch (Exception exmsg)
                 {
                     System.Windows.Forms.MessageBox.Show(exmsg.Message + " "+ exmsg.StackTrace);
+                    UpdateMainWindow("Repair failed");
                     return;
                 }
             }
@@ -652,6 +661,7 @@ namespace DraleVel
                 if (Exported.ToLower() == "true")
                     B = "";//if transferet then default license be set to demo. since last time when it was uninstalled serialkey removed.
             }
+            rk.Close();
 
             if (Convert.ToString(B).ToLower() != "true")
             {
@@ -721,7 +731,7 @@ namespace DraleVel
                 btn_transfer_lic.IsEnabled = false;
                 frmLicTransfer_Load_NoInternet();
             }
-
+            rk.Close();
         }
 
         private void frmLicTransfer_Load_NoInternet()
@@ -747,6 +757,7 @@ namespace DraleVel
                     {
                         serialkey = (string)rk.GetValue("SerialKey");
                     }
+                    rk.Close();
 
                     System.Text.StringBuilder sbcheck = new System.Text.StringBuilder();
                     sbcheck.AppendLine("Avregistrering av " + Vars.vvscaption + " har genomförts");
