@@ -28,9 +28,9 @@ public class DraleVelTests
     {
         try
         {
-            Product(Root + @"\Autodesk\AutoCAD LT\R20", "ProductName", "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015 ");
-            Product(Root + @"\Autodesk\AutoCAD LT\R21", "ProductName", "AutoCAD LT 2016");
-            Product(Root + @"\ProgeSoft\progeCAD\R13", "CurDir", @"C:\Program Files\progeCAD 2013 Professional");
+            Product(Root + @"\Autodesk\AutoCAD LT\R20\ACADLT-E001:409", "ProductName", "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015 ");
+            Product(Root + @"\Autodesk\AutoCAD LT\R21\ACADLT-F001:409", "ProductName", "AutoCAD LT 2016");
+            Product(Root + @"\ProgeSoft\progeCAD\R13\Professional", "CurDir", @"C:\Program Files\progeCAD 2013 Professional");
             Product(Root + @"\ZWSOFT\ZWCAD\2020", null, null, @"C:\Program Files\ZWCAD 2020");
             Product(Root + @"\ZWSOFT\ZWCAD\2020\en-US", null, null);
             Vars.IsRepairMode = InstallMode.Install;
@@ -38,15 +38,16 @@ public class DraleVelTests
             Regfun regfun = new Regfun();
 
             regfun.doAutoCAD(Root + @"\Autodesk\AutoCAD LT\R20");
+            regfun.doAutoCAD(Root + @"\Autodesk\AutoCAD LT\R21");
             regfun.doAutoCAD(Root + @"\ProgeSoft\progeCAD\R13");
             regfun.doAutoCAD(Root + @"\ZWSOFT\ZWCAD\2020");
             regfun.doAutoCAD(Root + @"\Autodesk\AutoCAD\R24");
 
             string[][] list = Vars.acadList.Cast<string[]>().ToArray();
             Assert.Equal(3, list.Length);
-            Assert.Equal(new[] { "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015", Root + @"\Autodesk\AutoCAD LT\R20" }, list[0].Take(3), StringComparer.OrdinalIgnoreCase);
+            Assert.Equal(new[] { "AutoCAD LT 2015", @"C:\Program Files\Autodesk\AutoCAD LT 2015", Root + @"\Autodesk\AutoCAD LT\R20\ACADLT-E001:409" }, list[0].Take(3), StringComparer.OrdinalIgnoreCase);
             Assert.EndsWith("progeCAD 2013 Professional", list[1][0]);
-            Assert.Equal(Root + @"\ProgeSoft\progeCAD\R13", list[1][2], true);
+            Assert.Equal(Root + @"\ProgeSoft\progeCAD\R13\Professional", list[1][2], true);
             Assert.EndsWith("ZWCAD 2020", list[2][0]);
             Assert.Equal(new[] { @"C:\Program Files\ZWCAD 2020", Root + @"\ZWSOFT\ZWCAD\2020" }, list[2].Skip(1).Take(2), StringComparer.OrdinalIgnoreCase);
         }

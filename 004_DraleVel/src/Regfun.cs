@@ -13,7 +13,7 @@ namespace DraleVel
     /// <summary>
     /// Registry helper for the add-on. It finds CAD installs under HKEY_LOCAL_MACHINE, then
     /// rewrites each profile's support, template and trusted paths for the current user and for
-    /// every hive under HKEY_USERS.
+    /// every user profile of the machine.
     /// </summary>
     public class Regfun
     {
@@ -43,18 +43,18 @@ namespace DraleVel
         }
         public struct TOKEN_PRIVILEGES
         {
+            public int PrivilegeCount;
             public LUID Luid;
             public int Attributes;
-            public int PrivilegeCount;
         }
         [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
-        public static extern int OpenProcessToken(int ProcessHandle, int DesiredAccess, ref int tokenhandle);
+        public static extern int OpenProcessToken(IntPtr ProcessHandle, int DesiredAccess, ref IntPtr tokenhandle);
         [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
-        public static extern int GetCurrentProcess();
+        public static extern IntPtr GetCurrentProcess();
         [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
         public static extern int LookupPrivilegeValue(string lpsystemname, string lpname, [MarshalAs(UnmanagedType.Struct)]ref LUID lpLuid);
         [DllImport("advapi32.dll", CharSet = CharSet.Auto)]
-        public static extern int AdjustTokenPrivileges(int tokenhandle, int disableprivs, [MarshalAs(UnmanagedType.Struct)]ref TOKEN_PRIVILEGES Newstate, int bufferlength, int PreivousState, int Returnlength);
+        public static extern int AdjustTokenPrivileges(IntPtr tokenhandle, int disableprivs, [MarshalAs(UnmanagedType.Struct)]ref TOKEN_PRIVILEGES Newstate, int bufferlength, IntPtr PreivousState, IntPtr Returnlength);
         /// <summary>
         /// Returns a Win32 error code instead of throwing. A failed load therefore does not reach a
         /// managed catch block.
@@ -105,16 +105,15 @@ namespace DraleVel
                                 Vars.RepairRegKey = line.Trim().Split('$')[2];
 
                                 // The recorded key is passed on as is, and doAutoCAD trims its
-                                // last segment in repair mode too. The file must therefore hold a
-                                // key one level below the folder whose subkeys are the releases.
+                                // last segment in repair mode. The file must therefore hold a key
+                                // one level below the release folder whose subkeys are the products.
                                 doAutoCAD(line.Trim().Split('$')[2]);
                             }
                             catch (Exception ex)
                             {
                                 MessageBox.Show(ex.Message, Vars.brandcaption, MessageBoxButton.OK, MessageBoxImage.Error);
-                                // Exit code 0 is used even on this failure, so a caller that
-                                // checks only the exit code sees success.
-                                Environment.Exit(0);
+                                // A non-zero exit code tells a caller that the repair failed.
+                                Environment.Exit(1);
                             }
 
                         }
@@ -167,11 +166,11 @@ namespace DraleVel
             string roamablepath = RFunct.ReadValue(Registry.CurrentUser, keyName, "RoamableRootFolder");
             string cuifile;
             // Menu file choice rests only on substrings of the key name. Example: "...AutoCAD
-            // LT\R18..." gives acadlt.cuix and "...AutoCAD LT\R20..." gives acadlt.cui.
+            // LT\R18..." and "...AutoCAD LT\R20..." give acadlt.cuix.
             if (keyName.Contains("LT"))
             {
 
-                if (keyName.Contains("R15") == true || keyName.Contains("R16") == true || keyName.Contains("R17") == true || keyName.Contains("R18") == true)
+                if (keyName.Contains("R15") == true || keyName.Contains("R16") == true || keyName.Contains("R17") == true || keyName.Contains("R18") == true || keyName.Contains("R20") || keyName.Contains("R21") || keyName.Contains("R22") || keyName.Contains("R23") || keyName.Contains("R24") || keyName.Contains("R25") || keyName.Contains("R26") || keyName.Contains("R27") || keyName.Contains("R28") || keyName.Contains("R29") || keyName.Contains("R30"))
                     cuifile = "acadlt.cuix";
                 else
                     cuifile = "acadlt.cui";
@@ -215,14 +214,15 @@ namespace DraleVel
         public void doAutoCAD(String curKey)
         {
             LogBL.WriteLog("doAutoCAD " + curKey);
-            // ZWCAD keys already point at the product key. Other keys are cut to their parent so
-            // the release folders can be enumerated as subkeys.
+            // ZWCAD keys already point at the product key. Other keys name a release folder whose
+            // subkeys are the products; in repair mode the recorded product key is cut to its
+            // release folder first.
             if (!curKey.ToLower().Contains("zwcad"))
             {
-                // Example: "SOFTWARE\Autodesk\AutoCAD LT\R20" becomes "SOFTWARE\Autodesk\AutoCAD
-                // LT". String.Replace removes every occurrence of "\R20", not just the trailing
-                // one.
-                if (Vars.IsRepairMode == InstallMode.Install || Vars.IsRepairMode == InstallMode.Repair)
+                // Example: "SOFTWARE\Autodesk\AutoCAD LT\R20\ACADLT-E001:409" becomes
+                // "SOFTWARE\Autodesk\AutoCAD LT\R20". String.Replace removes every occurrence of
+                // the last segment, not just the trailing one.
+                if (Vars.IsRepairMode == InstallMode.Repair)
                     curKey = curKey.Replace(@"\" + curKey.Split('\\').LastOrDefault(), string.Empty);
             }
             string[] list = RFunct.ReadSubKeys(Registry.LocalMachine, curKey);
@@ -367,9 +367,9 @@ namespace DraleVel
 
 
         /// <summary>
-        /// Patches profiles first in the running user's own hive, then in each user hive under
-        /// HKEY_USERS. The patch runs on a key without Wow6432Node, because per-user CAD settings
-        /// are stored only under the plain key.
+        /// Patches profiles first in the running user's own hive, then in each user's hive under
+        /// HKEY_USERS, loading those of users who are not logged on. The patch runs on a key
+        /// without Wow6432Node, because per-user CAD settings are stored only under the plain key.
         /// </summary>
         private static void doAllprofiles(String keyName)
         {
@@ -381,23 +381,37 @@ namespace DraleVel
             {
                 doAllprofilesAdmin(keyName);
             }
+            // RegLoadKey and RegUnLoadKey need the restore and backup privileges enabled.
+            IntPtr token = IntPtr.Zero;
+            OpenProcessToken(GetCurrentProcess(), TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY, ref token);
+            foreach (string privilege in new string[] { SE_RESTORE_NAME, SE_BACKUP_NAME })
+            {
+                TOKEN_PRIVILEGES tp = new TOKEN_PRIVILEGES { PrivilegeCount = 1, Attributes = SE_PRIVILEGE_ENABLED };
+                LookupPrivilegeValue(null, privilege, ref tp.Luid);
+                AdjustTokenPrivileges(token, 0, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
+            }
             RegistryKey result1 = Registry.Users;
-            string[] users = result1.GetSubKeyNames();
-            if (users.Length == 0) return;
+            // Every user profile of the machine is listed by SID, with its folder, under
+            // ProfileList.
+            string profileList = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
+            string[] users = RFunct.ReadSubKeys(Registry.LocalMachine, profileList);
+            if (users == null || users.Length == 0) return;
             foreach (string user in users)
             {
+                // A logged-on user's hive is already mounted under the SID and is patched there.
+                bool loaded = RFunct.ReadSubKeys(result1, user) != null;
                 try
                 {
-                    // The hive file path is derived from this user's Desktop folder. Example:
-                    // "C:\Users\a\Desktop" with user "b" gives "C:\Users\b\ntuser.dat". This works
-                    // only where the profile folder name equals the subkey name.
-                    RegLoadKey(HKEY_USERS, user, System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop).Replace(Environment.UserName, user).Replace(@"Desktop", "") + "ntuser.dat");
+                    // Otherwise the ntuser.dat of the profile folder is mounted under the SID, and a
+                    // user whose hive does not load is skipped.
+                    if (!loaded && RegLoadKey(HKEY_USERS, user, RFunct.ReadValue(Registry.LocalMachine, profileList + @"\" + user, "ProfileImagePath") + @"\ntuser.dat") != 0)
+                        continue;
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message, Vars.brandcaption, MessageBoxButton.OK, MessageBoxImage.Error);
-                    // Only a managed exception lands here. A RegLoadKey error code is not checked,
-                    // and the code continues to read whatever is mounted under that name.
+                    // Only a managed exception lands here, and the code continues to read whatever
+                    // is mounted under that name.
                     RegUnLoadKey(HKEY_USERS, user);
                 }
                 // Profiles are read under the hive mounted as "<user>\<keyName>". If nothing is
@@ -418,9 +432,9 @@ namespace DraleVel
                     }
                 }
 
-                // Each hive is unloaded before the next user, so at most one extra hive is mounted
-                // at a time. This runs whether or not the load succeeded.
-                RegUnLoadKey(HKEY_USERS, user);
+                // A hive loaded here is unloaded before the next user, so at most one extra hive is
+                // mounted at a time.
+                if (!loaded) RegUnLoadKey(HKEY_USERS, user);
             }
         }
         /// <summary>
