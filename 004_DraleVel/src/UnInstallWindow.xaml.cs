@@ -254,7 +254,7 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Error: Saknar installations LOG fil. Avisntallation misslyckades", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                 Vars.UnInstallResult = false;
-                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                CloseWindow();
                 return false;
             }
 
@@ -263,7 +263,7 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Saknar installations LOG fil. Några filer kunde inte avinstalleras.", Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Information);
                 Vars.UnInstallResult = false;
-                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                CloseWindow();
                 return false;
             }
 
@@ -365,21 +365,21 @@ namespace DraleVel
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
                     catch (UnauthorizedAccessException uex)
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
                     catch (Exception ex)
                     {
                         Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
 
@@ -440,21 +440,21 @@ namespace DraleVel
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
                     catch (UnauthorizedAccessException uex)
                     {
                         Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + InstalledproductName + " stängas.");
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
                     catch (Exception ex)
                     {
                         Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                         Vars.UnInstallResult = false;
-                        dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                        CloseWindow();
                         return false;
                     }
                 }
@@ -559,7 +559,7 @@ namespace DraleVel
             {
                 Forms.MessageBox.Show("Error : " + ex.Message, Vars.vvsdirektVersion, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                 Vars.UnInstallResult = false;
-                dispatcher.BeginInvoke(DispatcherPriority.Background, new SendOrPostCallback(delegate { this.Close(); }), null);
+                CloseWindow();
             }
             updateStatus("");
 
@@ -669,6 +669,15 @@ namespace DraleVel
             {
                 progressbar.SetValue(ProgressBar.ValueProperty, value);
 
+            }), null);
+        }
+
+        private void CloseWindow()
+        {
+            Dispatcher.BeginInvoke(
+            DispatcherPriority.Background, new SendOrPostCallback(delegate
+            {
+                this.Close();
             }), null);
         }
 
