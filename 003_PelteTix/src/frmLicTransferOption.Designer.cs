@@ -56,7 +56,7 @@ namespace PelteTix
             this.Name = "frmLicTransferOption";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "IxdeRo EL Licens flytt";
-            this.Load += new System.EventHandler(this.frmLicTransfer_Load);
+            this.Load += new System.EventHandler(this.frmLicTransferOption_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -12,7 +12,7 @@ namespace PelteTix
             this.radiothisComputer.Checked = false;
         }
 
-        private void frmLicTransfer_Load(object sender, EventArgs e)
+        private void frmLicTransferOption_Load(object sender, EventArgs e)
         {
             this.radioOtherComputer.Checked = false;
             this.radiothisComputer.Checked = false;
