@@ -22,14 +22,14 @@ namespace PelteTix
             if (!this.radiothisComputer.Checked) return;
 
             this.Hide();
-            string sss = @"C:\Programdata\IxdeRo_Installation\IxdeRo_BRAND_Setup.exe";
-            System.IO.FileInfo fsss = new System.IO.FileInfo(sss);
-            System.IO.FileInfo fsss2 = new System.IO.FileInfo(fsss.Directory.FullName + @"\" + "brandui.dll");
+            string setupPath = @"C:\Programdata\IxdeRo_Installation\IxdeRo_BRAND_Setup.exe";
+            System.IO.FileInfo setupFile = new System.IO.FileInfo(setupPath);
+            System.IO.FileInfo branduiFile = new System.IO.FileInfo(setupFile.Directory.FullName + @"\" + "brandui.dll");
             do
             {
-                if (!fsss.Exists)
+                if (!setupFile.Exists)
                 {
-                    System.Windows.Forms.MessageBox.Show("filen kan ej hittas : " + fsss.FullName + ", visa plats för \"program\"", "IxdeRo BRAND Licens flytt");
+                    System.Windows.Forms.MessageBox.Show("filen kan ej hittas : " + setupFile.FullName + ", visa plats för \"program\"", "IxdeRo BRAND Licens flytt");
                     System.Windows.Forms.OpenFileDialog open_diag = new System.Windows.Forms.OpenFileDialog();
                     open_diag.Filter = "IxdeRo BRAND Setup file (*.exe)|*.exe|All files (*.*)|*.*";
                     open_diag.Title = "Open IxdeRo BRAND Setup";
@@ -41,9 +41,9 @@ namespace PelteTix
 
                     if (open_diag.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        sss = open_diag.FileName;
-                        fsss = new System.IO.FileInfo(sss);
-                        fsss2 = new System.IO.FileInfo(fsss.Directory.FullName + @"\" + "brandui.dll");
+                        setupPath = open_diag.FileName;
+                        setupFile = new System.IO.FileInfo(setupPath);
+                        branduiFile = new System.IO.FileInfo(setupFile.Directory.FullName + @"\" + "brandui.dll");
                     }
                     else
                     {
@@ -54,9 +54,9 @@ namespace PelteTix
                 else
                 {
 
-                    if (!fsss2.Exists)
+                    if (!branduiFile.Exists)
                     {
-                        System.Windows.Forms.MessageBox.Show("filen kan ej hittas : " + fsss2.FullName + ", visa plats för \"program\"", "IxdeRo BRAND Licens flytt");
+                        System.Windows.Forms.MessageBox.Show("filen kan ej hittas : " + branduiFile.FullName + ", visa plats för \"program\"", "IxdeRo BRAND Licens flytt");
                         System.Windows.Forms.OpenFileDialog open_diag = new System.Windows.Forms.OpenFileDialog();
                         open_diag.Filter = "IxdeRo BRAND Setup file (*.exe)|*.exe|All files (*.*)|*.*";
                         open_diag.Title = "Open IxdeRo BRAND Setup";
@@ -68,9 +68,9 @@ namespace PelteTix
 
                         if (open_diag.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         {
-                            sss = open_diag.FileName;
-                            fsss = new System.IO.FileInfo(sss);
-                            fsss2 = new System.IO.FileInfo(fsss.Directory.FullName + @"\" + "brandui.dll");
+                            setupPath = open_diag.FileName;
+                            setupFile = new System.IO.FileInfo(setupPath);
+                            branduiFile = new System.IO.FileInfo(setupFile.Directory.FullName + @"\" + "brandui.dll");
                         }
                         else
                         {
@@ -80,7 +80,7 @@ namespace PelteTix
 
                     }
                 }
-            } while (!(fsss.Exists && fsss2.Exists));
+            } while (!(setupFile.Exists && branduiFile.Exists));
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
             System.Windows.Forms.Application.UseWaitCursor = true;
@@ -89,7 +89,7 @@ namespace PelteTix
             try
             {
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
-                startInfo.FileName = sss;
+                startInfo.FileName = setupPath;
                 startInfo.Verb = "runas";
                 System.Diagnostics.Process.Start(startInfo);
             }
