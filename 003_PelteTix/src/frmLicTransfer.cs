@@ -79,7 +79,7 @@ namespace PelteTix
         {
             try
             {
-                System.Net.IPHostEntry ip = Dns.GetHostByName("www.google.com");
+                Dns.GetHostByName("www.google.com");
                 return true;
             }
             catch
