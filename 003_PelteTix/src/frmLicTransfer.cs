@@ -61,18 +61,18 @@ namespace PelteTix
             else
             {
                 btnTransfer.Text = "Exportera IxdeRo BRAND licens via e-post.";
-                var messageBoxText = new StringBuilder();
-                messageBoxText.AppendLine("Denna dator har instabil/ingen internet anslutning.Genom att klicka p\u00e5 knappen \u201dExportera IxdeRo BRAND licens\u201d kommer nuvarande licensinformation skrivas in i en fil. License info.txt och placeras i samma mapp som ni har valt att installeras IxdeRo BRAND. Licens texten ligger \u00e4ven i aktivt \u201durklipp\u201d och kan klistras in i ett mejl direkt.");
-                messageBoxText.AppendLine("Skicka licens uppgifter(urklipp eller som fil) till registrera@vendor.example. Hanteringen sker manuellt och kan ta upp till 2 arbetsdagar.");
-                messageBoxText.AppendLine(" ");
-                messageBoxText.AppendLine("Efter det att ni har klickat p\u00e5 \u201dExportera IxdeRo BRAND\u201d kommer programmet ej att fungera p\u00e5 denna dator. Men serienumret kommer att kunna anv\u00e4ndas f\u00f6r en nyregistering.");
-                messageBoxText.AppendLine(" ");
-                messageBoxText.AppendLine("F\u00f6r att flytta licens till annan dator direkt utf\u00f6r f\u00f6ljande steg:");
-                messageBoxText.AppendLine("     1.\tSt\u00e4ng detta f\u00f6nster.");
-                messageBoxText.AppendLine("     2.\tAnslut dator till internet.");
-                messageBoxText.AppendLine("     3.\t\u00d6ppna Windows start knapp, starta IxdeRo BRAND Licens flytt");
-                messageBoxText.AppendLine("     4.\tKlicka p\u00e5 knappen \u201dExportera IxdeRo BRAND\u201d");
-                richTextBox1.SelectedText = messageBoxText.ToString();
+                var infoText = new StringBuilder();
+                infoText.AppendLine("Denna dator har instabil/ingen internet anslutning.Genom att klicka p\u00e5 knappen \u201dExportera IxdeRo BRAND licens\u201d kommer nuvarande licensinformation skrivas in i en fil. License info.txt och placeras i samma mapp som ni har valt att installeras IxdeRo BRAND. Licens texten ligger \u00e4ven i aktivt \u201durklipp\u201d och kan klistras in i ett mejl direkt.");
+                infoText.AppendLine("Skicka licens uppgifter(urklipp eller som fil) till registrera@vendor.example. Hanteringen sker manuellt och kan ta upp till 2 arbetsdagar.");
+                infoText.AppendLine(" ");
+                infoText.AppendLine("Efter det att ni har klickat p\u00e5 \u201dExportera IxdeRo BRAND\u201d kommer programmet ej att fungera p\u00e5 denna dator. Men serienumret kommer att kunna anv\u00e4ndas f\u00f6r en nyregistering.");
+                infoText.AppendLine(" ");
+                infoText.AppendLine("F\u00f6r att flytta licens till annan dator direkt utf\u00f6r f\u00f6ljande steg:");
+                infoText.AppendLine("     1.\tSt\u00e4ng detta f\u00f6nster.");
+                infoText.AppendLine("     2.\tAnslut dator till internet.");
+                infoText.AppendLine("     3.\t\u00d6ppna Windows start knapp, starta IxdeRo BRAND Licens flytt");
+                infoText.AppendLine("     4.\tKlicka p\u00e5 knappen \u201dExportera IxdeRo BRAND\u201d");
+                richTextBox1.SelectedText = infoText.ToString();
             }
         }
         public bool IsNetworkAvailable()
