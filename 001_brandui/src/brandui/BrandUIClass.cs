@@ -45,10 +45,6 @@ namespace brandui
                 GblVal.AppPath = GblVal.LocalConfiguration.AppSettings.Settings["configPath"].Value;
                 GblVal.SlowSpeedCutOff = GblVal.LocalConfiguration.AppSettings.Settings["SlowSpeedCutOff"].Value;
 
-                   
-                GblVal.ParentModuleName = GblVal.ParentModuleName;
-               
-
                 // configPath is expected to have no trailing backslash, because one is added here.
                 string file = GblVal.AppPath + @"\CADdirekt_BRAND_Manual.pdf";
                     Process proc = new Process();
