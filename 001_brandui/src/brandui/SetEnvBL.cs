@@ -180,8 +180,6 @@ namespace brandui
         private void SetBLTScaleFactor(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
             string strValue = data.GetStrParam("BLTSCALEFACTOR");
-            StringBuilder str = new StringBuilder();
-            str.Append(strValue);
             if (GblVal.ParentModuleName.ToLower().Equals("acad"))
             {
                 acedSetVar("LTSCALE", iutility.GblVal.ConvertToDoubleQ(strValue));
@@ -201,8 +199,6 @@ namespace brandui
         private void SetBScaleFactor(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
             string strValue = data.GetStrParam("BSCALEFACTOR");
-            StringBuilder str = new StringBuilder();
-            str.Append(strValue);
             if (GblVal.ParentModuleName.ToLower().Equals("acad"))
             {
                 acedSetEnv("BSCALEFACTOR", strValue);
