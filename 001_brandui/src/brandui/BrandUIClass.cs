@@ -442,7 +442,7 @@ namespace brandui
             GblVal.AppPath = GblVal.LocalConfiguration.AppSettings.Settings["configPath"].Value;
             GblVal.SlowSpeedCutOff = GblVal.LocalConfiguration.AppSettings.Settings["SlowSpeedCutOff"].Value;
             iutility.DLLWrapper.GetTextStyleList();
-            SetDefaultSettingsBL.SetEnviroments();
+            SetDefaultSettingsBL.SetEnvironments();
         }
         public static void RunUI(int maintindex, string brand, string klass)
         {

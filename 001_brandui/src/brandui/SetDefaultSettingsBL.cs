@@ -11,7 +11,7 @@ namespace brandui
   /// </summary>
   public class SetDefaultSettingsBL
   {
-    public static void SetEnviroments()
+    public static void SetEnvironments()
     {
       string szFile = GblVal.AppPath + "\\cproperties.config";
       // Without the file nothing is applied and the current environment stays unchanged.
