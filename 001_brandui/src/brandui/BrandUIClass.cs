@@ -67,7 +67,7 @@ namespace brandui
                 // throws here. Nothing here catches it.
                 foreach (string subKeyName in rootKey.GetSubKeyNames())
                 {
-                    using (RegistryKey subKey = rootKey.OpenSubKey(@subKeyName))
+                    using (RegistryKey subKey = rootKey.OpenSubKey(subKeyName))
                     {
                         try
                         {
@@ -100,7 +100,7 @@ namespace brandui
                     {
                         foreach (string subKeyName in rootKey.GetSubKeyNames())
                         {
-                            using (RegistryKey subKey = rootKey.OpenSubKey(@subKeyName))
+                            using (RegistryKey subKey = rootKey.OpenSubKey(subKeyName))
                             {
                                 try
                                 {
