@@ -494,13 +494,13 @@ namespace brandui
             }
             catch (FormatException formatException)
             {
-                string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + formatException.Message + Environment.NewLine + formatException.StackTrace + Environment.NewLine;
-                MessageBox.Show(str);
+                string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + formatException.Message + Environment.NewLine + formatException.StackTrace + Environment.NewLine;
+                MessageBox.Show(message);
             }
             catch (Exception exception)
             {
-                string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
-                MessageBox.Show(str);
+                string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
+                MessageBox.Show(message);
             }
             finally
             {
@@ -513,16 +513,16 @@ namespace brandui
         }
         public static void ThreadExceptionHandler(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + e.Exception.Message + Environment.NewLine + e.Exception.StackTrace + Environment.NewLine;
-            MessageBox.Show(str);
+            string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + e.Exception.Message + Environment.NewLine + e.Exception.StackTrace + Environment.NewLine;
+            MessageBox.Show(message);
 
         }
         public static void DomainExceptionHandler(object sender, UnhandledExceptionEventArgs e)
         {
             // Runs for unhandled exceptions on any thread while the handler is attached.
-            Exception tempEX = (Exception)e.ExceptionObject;
-            string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + tempEX.Message + Environment.NewLine + tempEX.StackTrace + Environment.NewLine;
-            MessageBox.Show(str);
+            Exception exception = (Exception)e.ExceptionObject;
+            string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
+            MessageBox.Show(message);
         }
     }
 }
