@@ -86,18 +86,18 @@ namespace brandui
             savedata = new System.Collections.Hashtable();
             // Six classes times twelve durations give 72 savedata entries.
             string[] names = new string[] { "Brandklass E", "Brandklass EI", "Brandklass EW", "Brandklass R", "Brandklass RE", "Brandklass REI" };
-            string[] timespan = new string[] { "15", "30", "45", "60", "90", "120", "180", "240", "360", "15C", "30C", "60C" };
+            string[] durations = new string[] { "15", "30", "45", "60", "90", "120", "180", "240", "360", "15C", "30C", "60C" };
             for (int n = 0; n < names.Length; n++)
             {
-                for (int t = 0; t < timespan.Length; t++)
+                for (int t = 0; t < durations.Length; t++)
                 {
                     string name = names[n];
                     // The class suffix joined to the duration. For example, "Brandklass EI" with
                     // "30" gives "EI30", so the setting names become "SysNameEI30", "LayColEI30"
                     // and so on.
-                    string nametime = name.Split(' ')[1] + timespan[t];
+                    string nametime = name.Split(' ')[1] + durations[t];
 
-                        string[] textes = new string[]{
+                        string[] settingNames = new string[]{
                             "SysName" + nametime,
                             "LayCol" + nametime,
                             "SysCol" + nametime,
@@ -106,7 +106,7 @@ namespace brandui
                             "SysLTW" + nametime
                         };
                         // The fields are static, so the object passed to GetValue is ignored.
-                        FieldInfo[] tabvalue_fields = (from field in env_fields where textes.Contains(field.GetValue(configurationType)) select field).ToArray();
+                        FieldInfo[] tabvalue_fields = (from field in env_fields where settingNames.Contains(field.GetValue(configurationType)) select field).ToArray();
 
                         DataMap datamap = new DataMap();
                         for (int i = 0; i < tabvalue_fields.Length; i++)
@@ -121,7 +121,7 @@ namespace brandui
                         // The full class name is joined to the duration with no space, e.g.
                         // "Brandklass EI30". Each map holds only those of the six settings that
                         // have fields.
-                        savedata[name + timespan[t]] = datamap;
+                        savedata[name + durations[t]] = datamap;
 
                 }
 
