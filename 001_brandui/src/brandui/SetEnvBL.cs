@@ -74,21 +74,21 @@ namespace brandui
         public void SetEnv(DataMap data)
         {
             XmlDocument xml = new XmlDocument();
-            FileInfo cfileInfo = new FileInfo(GblVal.AppPath + "\\properties.config");
-            FileInfo cconfigFileInfo = new FileInfo(GblVal.AppPath + "\\cproperties.config");
+            FileInfo propertiesFile = new FileInfo(GblVal.AppPath + "\\properties.config");
+            FileInfo cpropertiesFile = new FileInfo(GblVal.AppPath + "\\cproperties.config");
             
-            if (!(cconfigFileInfo.Exists))
+            if (!(cpropertiesFile.Exists))
             {
-                cfileInfo.CopyTo(cconfigFileInfo.FullName);
+                propertiesFile.CopyTo(cpropertiesFile.FullName);
             }
-            xml.Load(cconfigFileInfo.FullName);
+            xml.Load(cpropertiesFile.FullName);
 
             SetPropertyList(new Properties(), data, xml);
             // The edited document is written back to disk only for the icad host; for acad the
             // changes stay in memory.
             if (GblVal.ParentModuleName.ToLower().Equals("icad"))
             {
-                xml.Save(cconfigFileInfo.FullName);
+                xml.Save(cpropertiesFile.FullName);
             }
         }
             
