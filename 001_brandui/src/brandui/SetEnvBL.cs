@@ -244,10 +244,10 @@ namespace brandui
         private void SetTEXTHOJD(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
 
-            string str = data.GetStrParam("BTEXTHOJD");
+            string heightLabel = data.GetStrParam("BTEXTHOJD");
             // Any label not listed leaves BHDTEXTVALUE as it was, so the previous height is
             // reused.
-            switch (str)
+            switch (heightLabel)
             {
                 case "Texthöjd 1,8 mm":
                     Properties.BHDTEXTVALUE = "1.8";
@@ -284,7 +284,7 @@ namespace brandui
                     acedSetVar("TEXTSIZE", textSize);
                 acedSetEnv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 acedSetEnv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
-                acedSetEnv(Properties.BTEXTHOJDENV, str);
+                acedSetEnv(Properties.BTEXTHOJDENV, heightLabel);
             }
             else if (GblVal.ParentModuleName.ToLower().Equals("icad"))
             {
@@ -312,10 +312,10 @@ namespace brandui
                     sds_SetVar("TEXTSIZE", textSize);
                 sds_setenv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 sds_setenv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
-                sds_setenv(Properties.BTEXTHOJDENV, str);
+                sds_setenv(Properties.BTEXTHOJDENV, heightLabel);
                 
             }
-            Properties.BTEXTHOJDVALUE = str;
+            Properties.BTEXTHOJDVALUE = heightLabel;
             // Copies the derived values back into data so the XML writes below store them.
             data[Properties.BCOLTXTENV] = Properties.BCOLTXTVALUE;
             data[Properties.BHDTEXTENV] = Properties.BHDTEXTVALUE;
