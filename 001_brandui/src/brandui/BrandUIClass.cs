@@ -444,9 +444,9 @@ namespace brandui
             iutility.DLLWrapper.GetTextStyleList();
             SetDefaultSettingsBL.SetEnvironments();
         }
-        public static void RunUI(int maintindex, string brand, string klass)
+        public static void RunUI(int mainTabIndex, string brand, string klass)
         {
-            GblVal.MainTabIndex = maintindex;
+            GblVal.MainTabIndex = mainTabIndex;
             GblVal.brand = brand;
             GblVal.klass = klass;
             RunUI();
