@@ -45,10 +45,6 @@ namespace brandui
                 GblVal.AppPath = GblVal.LocalConfiguration.AppSettings.Settings["configPath"].Value;
                 GblVal.SlowSpeedCutOff = GblVal.LocalConfiguration.AppSettings.Settings["SlowSpeedCutOff"].Value;
 
-                   
-                GblVal.ParentModuleName = GblVal.ParentModuleName;
-               
-
                 // configPath is expected to have no trailing backslash, because one is added here.
                 string file = GblVal.AppPath + @"\CADdirekt_BRAND_Manual.pdf";
                     Process proc = new Process();
@@ -71,7 +67,7 @@ namespace brandui
                 // throws here. Nothing here catches it.
                 foreach (string subKeyName in rootKey.GetSubKeyNames())
                 {
-                    using (RegistryKey subKey = rootKey.OpenSubKey(@subKeyName))
+                    using (RegistryKey subKey = rootKey.OpenSubKey(subKeyName))
                     {
                         try
                         {
@@ -104,7 +100,7 @@ namespace brandui
                     {
                         foreach (string subKeyName in rootKey.GetSubKeyNames())
                         {
-                            using (RegistryKey subKey = rootKey.OpenSubKey(@subKeyName))
+                            using (RegistryKey subKey = rootKey.OpenSubKey(subKeyName))
                             {
                                 try
                                 {
@@ -446,11 +442,11 @@ namespace brandui
             GblVal.AppPath = GblVal.LocalConfiguration.AppSettings.Settings["configPath"].Value;
             GblVal.SlowSpeedCutOff = GblVal.LocalConfiguration.AppSettings.Settings["SlowSpeedCutOff"].Value;
             iutility.DLLWrapper.GetTextStyleList();
-            SetDefaultSettingsBL.SetEnviroments();
+            SetDefaultSettingsBL.SetEnvironments();
         }
-        public static void RunUI(int maintindex, string brand, string klass)
+        public static void RunUI(int mainTabIndex, string brand, string klass)
         {
-            GblVal.MainTabIndex = maintindex;
+            GblVal.MainTabIndex = mainTabIndex;
             GblVal.brand = brand;
             GblVal.klass = klass;
             RunUI();
@@ -498,13 +494,13 @@ namespace brandui
             }
             catch (FormatException formatException)
             {
-                string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + formatException.Message + Environment.NewLine + formatException.StackTrace + Environment.NewLine;
-                MessageBox.Show(str);
+                string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + formatException.Message + Environment.NewLine + formatException.StackTrace + Environment.NewLine;
+                MessageBox.Show(message);
             }
             catch (Exception exception)
             {
-                string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
-                MessageBox.Show(str);
+                string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
+                MessageBox.Show(message);
             }
             finally
             {
@@ -517,16 +513,16 @@ namespace brandui
         }
         public static void ThreadExceptionHandler(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
-            string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + e.Exception.Message + Environment.NewLine + e.Exception.StackTrace + Environment.NewLine;
-            MessageBox.Show(str);
+            string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + e.Exception.Message + Environment.NewLine + e.Exception.StackTrace + Environment.NewLine;
+            MessageBox.Show(message);
 
         }
         public static void DomainExceptionHandler(object sender, UnhandledExceptionEventArgs e)
         {
             // Runs for unhandled exceptions on any thread while the handler is attached.
-            Exception tempEX = (Exception)e.ExceptionObject;
-            string str = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + tempEX.Message + Environment.NewLine + tempEX.StackTrace + Environment.NewLine;
-            MessageBox.Show(str);
+            Exception exception = (Exception)e.ExceptionObject;
+            string message = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + exception.Message + Environment.NewLine + exception.StackTrace + Environment.NewLine;
+            MessageBox.Show(message);
         }
     }
 }

@@ -74,21 +74,21 @@ namespace brandui
         public void SetEnv(DataMap data)
         {
             XmlDocument xml = new XmlDocument();
-            FileInfo cfileInfo = new FileInfo(GblVal.AppPath + "\\properties.config");
-            FileInfo cconfigFileInfo = new FileInfo(GblVal.AppPath + "\\cproperties.config");
+            FileInfo propertiesFile = new FileInfo(GblVal.AppPath + "\\properties.config");
+            FileInfo cpropertiesFile = new FileInfo(GblVal.AppPath + "\\cproperties.config");
             
-            if (!(cconfigFileInfo.Exists))
+            if (!(cpropertiesFile.Exists))
             {
-                cfileInfo.CopyTo(cconfigFileInfo.FullName);
+                propertiesFile.CopyTo(cpropertiesFile.FullName);
             }
-            xml.Load(cconfigFileInfo.FullName);
+            xml.Load(cpropertiesFile.FullName);
 
             SetPropertyList(new Properties(), data, xml);
             // The edited document is written back to disk only for the icad host; for acad the
             // changes stay in memory.
             if (GblVal.ParentModuleName.ToLower().Equals("icad"))
             {
-                xml.Save(cconfigFileInfo.FullName);
+                xml.Save(cpropertiesFile.FullName);
             }
         }
             
@@ -180,8 +180,6 @@ namespace brandui
         private void SetBLTScaleFactor(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
             string strValue = data.GetStrParam("BLTSCALEFACTOR");
-            StringBuilder str = new StringBuilder();
-            str.Append(strValue);
             if (GblVal.ParentModuleName.ToLower().Equals("acad"))
             {
                 acedSetVar("LTSCALE", iutility.GblVal.ConvertToDoubleQ(strValue));
@@ -201,8 +199,6 @@ namespace brandui
         private void SetBScaleFactor(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
             string strValue = data.GetStrParam("BSCALEFACTOR");
-            StringBuilder str = new StringBuilder();
-            str.Append(strValue);
             if (GblVal.ParentModuleName.ToLower().Equals("acad"))
             {
                 acedSetEnv("BSCALEFACTOR", strValue);
@@ -248,10 +244,10 @@ namespace brandui
         private void SetTEXTHOJD(Object to, DataMap data, FieldInfo[] fields, FieldInfo[] values, XmlDocument xml)
         {
 
-            string str = data.GetStrParam("BTEXTHOJD");
+            string heightLabel = data.GetStrParam("BTEXTHOJD");
             // Any label not listed leaves BHDTEXTVALUE as it was, so the previous height is
             // reused.
-            switch (str)
+            switch (heightLabel)
             {
                 case "Texthöjd 1,8 mm":
                     Properties.BHDTEXTVALUE = "1.8";
@@ -288,7 +284,7 @@ namespace brandui
                     acedSetVar("TEXTSIZE", textSize);
                 acedSetEnv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 acedSetEnv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
-                acedSetEnv(Properties.BTEXTHOJDENV, str);
+                acedSetEnv(Properties.BTEXTHOJDENV, heightLabel);
             }
             else if (GblVal.ParentModuleName.ToLower().Equals("icad"))
             {
@@ -316,10 +312,10 @@ namespace brandui
                     sds_SetVar("TEXTSIZE", textSize);
                 sds_setenv(Properties.BCOLTXTENV, Properties.BCOLTXTVALUE);
                 sds_setenv(Properties.BHDTEXTENV, Properties.BHDTEXTVALUE);
-                sds_setenv(Properties.BTEXTHOJDENV, str);
+                sds_setenv(Properties.BTEXTHOJDENV, heightLabel);
                 
             }
-            Properties.BTEXTHOJDVALUE = str;
+            Properties.BTEXTHOJDVALUE = heightLabel;
             // Copies the derived values back into data so the XML writes below store them.
             data[Properties.BCOLTXTENV] = Properties.BCOLTXTVALUE;
             data[Properties.BHDTEXTENV] = Properties.BHDTEXTVALUE;
