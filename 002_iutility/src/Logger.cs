@@ -59,7 +59,7 @@ namespace iutility
 
 	public class Logger
 	{
-		#region Çü½ÄÀÎÅÍÆäÀÌ½º
+		#region Log categories
 		enum LogCat{
 			DEBUG,
 			TRACE,
@@ -68,7 +68,7 @@ namespace iutility
 		}
 		#endregion
 		
-		#region º¯¼öÁ¤ÀÇ
+		#region Fields
 		private	string	sInfoStr;
 		private	string	sFileDebug;
 		private	string	sFileTrace;
@@ -76,7 +76,7 @@ namespace iutility
 		private	string	sFileSql;
 		#endregion
 		
-		#region »ý¼ºÀÚ
+		#region Constructor
 		public	Logger(string sPageId, string sUserId )
 		{
 			sInfoStr	= sPageId + " " + sUserId;
@@ -84,7 +84,7 @@ namespace iutility
 		}
 		#endregion
 		
-		#region ¼³Á¤ ÃÊ±âÈ­
+		#region Settings
 		/// <summary>
 		/// Each category file falls back to Debug.log when its name is unset. The error file is
 		/// rooted at GblVal.AppPath, while the others are rooted at the startup folder.
