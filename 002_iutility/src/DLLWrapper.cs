@@ -140,11 +140,11 @@ namespace iutility
                 XmlNodeList plineWNodeList = doc.GetElementsByTagName("PlineWidth");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in plineWNodeList)
+                foreach (XmlNode plineWNode in plineWNodeList)
                 {
-                    if (textHeihgtnode.Attributes["Id"] == null || textHeihgtnode.Attributes["Id"].Value.ToLower() != Id.ToLower())
+                    if (plineWNode.Attributes["Id"] == null || plineWNode.Attributes["Id"].Value.ToLower() != Id.ToLower())
                     {
-                        xmlList.AppendLine(textHeihgtnode.OuterXml);
+                        xmlList.AppendLine(plineWNode.OuterXml);
                     }
                 }
                 // The file is loaded a second time so that the PlineWidths container can be
@@ -180,16 +180,16 @@ namespace iutility
                 XmlNodeList plineWNodeList = doc.GetElementsByTagName("PlineWidth");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in plineWNodeList)
+                foreach (XmlNode plineWNode in plineWNodeList)
                 {
-                    if (textHeihgtnode.Attributes["Id"] != null)
+                    if (plineWNode.Attributes["Id"] != null)
                     {
-                        if (textHeihgtnode.Attributes["Id"].Value.ToLower() == Id.ToLower())
+                        if (plineWNode.Attributes["Id"].Value.ToLower() == Id.ToLower())
                         {
-                            textHeihgtnode.InnerXml = newvalue;
+                            plineWNode.InnerXml = newvalue;
                         }
                     }
-                    xmlList.AppendLine(textHeihgtnode.OuterXml);
+                    xmlList.AppendLine(plineWNode.OuterXml);
                 }
                 XmlDocument doc1 = new XmlDocument();
                 doc1.XmlResolver = null;
@@ -294,12 +294,12 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in textHeightNodeList)
+                foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string DisplayText = textHeihgtnode.Attributes["DisplayText"].Value.ToString();
-                    if (displaytext.ToLower() != DisplayText.ToLower())
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value.ToString();
+                    if (displaytext.ToLower() != nodeText.ToLower())
                     {
-                        xmlList.AppendLine(textHeihgtnode.OuterXml);
+                        xmlList.AppendLine(textHeightNode.OuterXml);
                     }
                 }
                 XmlDocument doc1 = new XmlDocument();
@@ -331,15 +331,15 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
  
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in textHeightNodeList)
+                foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string DisplayText = textHeihgtnode.Attributes["DisplayText"].Value.ToString();
-                    if (displaytext.ToLower() == DisplayText.ToLower()){
-                        textHeihgtnode.InnerXml = value;
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value.ToString();
+                    if (displaytext.ToLower() == nodeText.ToLower()){
+                        textHeightNode.InnerXml = value;
                         string displayTXT = "Texthöjd " + value.Replace(".", ",") + " mm";
-                        textHeihgtnode.Attributes["DisplayText"].Value = displayTXT;
+                        textHeightNode.Attributes["DisplayText"].Value = displayTXT;
                     }
-                    xmlList.AppendLine(textHeihgtnode.OuterXml);
+                    xmlList.AppendLine(textHeightNode.OuterXml);
                 }
                 XmlDocument doc1 = new XmlDocument();
                 doc1.XmlResolver = null;
