@@ -36,35 +36,35 @@ public class IutilityTests
     public void CustomTextHeightsAreAddedUpdatedAndRemoved()
     {
         UseLineConfig();
-        Assert.Equal(7, DLLWrapper.GetTexHeightList().Keys.Length);
+        Assert.Equal(7, DLLWrapper.GetTextHeightList().Keys.Length);
 
         DLLWrapper.AddTextHeight("Texthöjd 2,7 mm", "2.7");
         DLLWrapper.AddTextHeight("Texthöjd 3,0 mm", "3,0");
         DLLWrapper.AddTextHeight("Redigera / tabort", "9");
-        DataMap heights = DLLWrapper.GetTexHeightList();
+        DataMap heights = DLLWrapper.GetTextHeightList();
         Assert.Equal(8, heights.Keys.Length);
         Assert.Equal("2.7", heights.GetStrParam("Texthöjd 2,7 mm"));
         Assert.True(DLLWrapper.currentHeightList.Single(h => h.DisplayMember == "Texthöjd 2,7 mm").IsCustom);
 
         Assert.True(DLLWrapper.UpdateTextHeight("Texthöjd 2,7 mm", "4.2"));
-        heights = DLLWrapper.GetTexHeightList();
+        heights = DLLWrapper.GetTextHeightList();
         Assert.Equal("4.2", heights.GetStrParam("Texthöjd 4,2 mm"));
         Assert.DoesNotContain("Texthöjd 2,7 mm", heights.Keys);
 
         Assert.True(DLLWrapper.RemoveTextHeight("Texthöjd 4,2 mm"));
-        Assert.Equal(7, DLLWrapper.GetTexHeightList().Keys.Length);
+        Assert.Equal(7, DLLWrapper.GetTextHeightList().Keys.Length);
     }
 
     [Fact]
     public void MissingOrUnreadableLineConfigGivesBuiltInDefaults()
     {
         GblVal.AppPath = TestDir.Folder("none");
-        Assert.Equal("2.5", DLLWrapper.GetTexHeightList().GetStrParam("Texthöjd 2,5 mm"));
+        Assert.Equal("2.5", DLLWrapper.GetTextHeightList().GetStrParam("Texthöjd 2,5 mm"));
         Assert.Equal(7, DLLWrapper.currentHeightList.Count);
         Assert.Equal(29, DLLWrapper.GetPlineWList().Count);
 
         File.WriteAllText(Path.Combine(GblVal.AppPath, "IxdeRoBRANDLTLine.config"), "<configuration><TextHeights>");
-        Assert.Equal(7, DLLWrapper.GetTexHeightList().Keys.Length);
+        Assert.Equal(7, DLLWrapper.GetTextHeightList().Keys.Length);
         Assert.False(DLLWrapper.RemoveTextHeight("Texthöjd 2,5 mm"));
     }
 

@@ -390,7 +390,7 @@ namespace iutility
         /// overwrite each other in the map but are still both added to the list. On failure, the
         /// built-in defaults are added after any entries already read.
         /// </summary>
-        public static DataMap GetTexHeightList()
+        public static DataMap GetTextHeightList()
         {
             DataMap dm = new DataMap();
             currentHeightList = new List<HeightItem>();
