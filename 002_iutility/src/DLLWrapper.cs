@@ -150,12 +150,12 @@ namespace iutility
                 // The file is loaded a second time so that the PlineWidths container can be
                 // overwritten with the kept nodes. This throws (and returns false) if the file has
                 // no PlineWidths element.
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList plineWNodes = doc1.GetElementsByTagName("PlineWidths");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList plineWNodes = outputDoc.GetElementsByTagName("PlineWidths");
                 plineWNodes[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -191,12 +191,12 @@ namespace iutility
                     }
                     xmlList.AppendLine(plineWNode.OuterXml);
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList plineWNodes = doc1.GetElementsByTagName("PlineWidths");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList plineWNodes = outputDoc.GetElementsByTagName("PlineWidths");
                 plineWNodes[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -254,13 +254,13 @@ namespace iutility
             }
             catch (Exception e)
             {
-                XmlDocument doc1 = new XmlDocument();
+                XmlDocument defaultsDoc = new XmlDocument();
                 // Built-in defaults from 0 to 100; none has an Id, so they cannot be matched by
                 // Update or Remove.
-                string txt="<configuration><PlineWidths><PlineWidth isCustom=\"false\">0</PlineWidth><PlineWidth isCustom=\"false\">0.1</PlineWidth><PlineWidth isCustom=\"false\">0.2</PlineWidth><PlineWidth isCustom=\"false\">0.3</PlineWidth><PlineWidth isCustom=\"false\">0.4</PlineWidth><PlineWidth isCustom=\"false\">0.5</PlineWidth><PlineWidth isCustom=\"false\">0.6</PlineWidth><PlineWidth isCustom=\"false\">0.7</PlineWidth><PlineWidth isCustom=\"false\">0.8</PlineWidth><PlineWidth isCustom=\"false\">0.9</PlineWidth><PlineWidth isCustom=\"false\">1</PlineWidth><PlineWidth isCustom=\"false\">2</PlineWidth><PlineWidth isCustom=\"false\">3</PlineWidth><PlineWidth isCustom=\"false\">4</PlineWidth><PlineWidth isCustom=\"false\">5</PlineWidth><PlineWidth isCustom=\"false\">6</PlineWidth><PlineWidth isCustom=\"false\">7</PlineWidth><PlineWidth isCustom=\"false\">8</PlineWidth><PlineWidth isCustom=\"false\">9</PlineWidth><PlineWidth isCustom=\"false\">10</PlineWidth><PlineWidth isCustom=\"false\">20</PlineWidth><PlineWidth isCustom=\"false\">30</PlineWidth><PlineWidth isCustom=\"false\">40</PlineWidth><PlineWidth isCustom=\"false\">50</PlineWidth><PlineWidth isCustom=\"false\">60</PlineWidth><PlineWidth isCustom=\"false\">70</PlineWidth><PlineWidth isCustom=\"false\">80</PlineWidth><PlineWidth isCustom=\"false\">90</PlineWidth><PlineWidth isCustom=\"false\">100</PlineWidth></PlineWidths></configuration>";
+                string defaultsXml="<configuration><PlineWidths><PlineWidth isCustom=\"false\">0</PlineWidth><PlineWidth isCustom=\"false\">0.1</PlineWidth><PlineWidth isCustom=\"false\">0.2</PlineWidth><PlineWidth isCustom=\"false\">0.3</PlineWidth><PlineWidth isCustom=\"false\">0.4</PlineWidth><PlineWidth isCustom=\"false\">0.5</PlineWidth><PlineWidth isCustom=\"false\">0.6</PlineWidth><PlineWidth isCustom=\"false\">0.7</PlineWidth><PlineWidth isCustom=\"false\">0.8</PlineWidth><PlineWidth isCustom=\"false\">0.9</PlineWidth><PlineWidth isCustom=\"false\">1</PlineWidth><PlineWidth isCustom=\"false\">2</PlineWidth><PlineWidth isCustom=\"false\">3</PlineWidth><PlineWidth isCustom=\"false\">4</PlineWidth><PlineWidth isCustom=\"false\">5</PlineWidth><PlineWidth isCustom=\"false\">6</PlineWidth><PlineWidth isCustom=\"false\">7</PlineWidth><PlineWidth isCustom=\"false\">8</PlineWidth><PlineWidth isCustom=\"false\">9</PlineWidth><PlineWidth isCustom=\"false\">10</PlineWidth><PlineWidth isCustom=\"false\">20</PlineWidth><PlineWidth isCustom=\"false\">30</PlineWidth><PlineWidth isCustom=\"false\">40</PlineWidth><PlineWidth isCustom=\"false\">50</PlineWidth><PlineWidth isCustom=\"false\">60</PlineWidth><PlineWidth isCustom=\"false\">70</PlineWidth><PlineWidth isCustom=\"false\">80</PlineWidth><PlineWidth isCustom=\"false\">90</PlineWidth><PlineWidth isCustom=\"false\">100</PlineWidth></PlineWidths></configuration>";
 
-                doc1.LoadXml(txt);
-                XmlNodeList plineWNodeList = doc1.GetElementsByTagName("PlineWidth");
+                defaultsDoc.LoadXml(defaultsXml);
+                XmlNodeList plineWNodeList = defaultsDoc.GetElementsByTagName("PlineWidth");
                 foreach (XmlNode plineWnode in plineWNodeList)
                 {
                     PlineWItem item = new PlineWItem();
@@ -302,12 +302,12 @@ namespace iutility
                         xmlList.AppendLine(textHeightNode.OuterXml);
                     }
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList textHeights = doc1.GetElementsByTagName("TextHeights");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList textHeights = outputDoc.GetElementsByTagName("TextHeights");
                 textHeights[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -341,12 +341,12 @@ namespace iutility
                     }
                     xmlList.AppendLine(textHeightNode.OuterXml);
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList textHeights = doc1.GetElementsByTagName("TextHeights");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList textHeights = outputDoc.GetElementsByTagName("TextHeights");
                 textHeights[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -402,20 +402,20 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
-                    string txt = textHeightnode.Attributes["DisplayText"].Value.ToString();
-                    dm[txt] = textHeightnode.InnerXml;
+                    string displayText = textHeightnode.Attributes["DisplayText"].Value.ToString();
+                    dm[displayText] = textHeightnode.InnerXml;
                     HeightItem item = new HeightItem();
-                    item.DisplayMember = txt;
-                    item.ValueMember = dm.GetStrParam(txt);
+                    item.DisplayMember = displayText;
+                    item.ValueMember = dm.GetStrParam(displayText);
                     item.IsCustom = textHeightnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
                     currentHeightList.Add(item);
                 }
             }
             catch(Exception e){
-                XmlDocument doc1 = new XmlDocument();
-                string txt = "<configuration><TextHeights><TextHeight DisplayText=\"Texthöjd 1,8 mm\">1.8</TextHeight><TextHeight DisplayText=\"Texthöjd 2,5 mm\">2.5</TextHeight><TextHeight DisplayText=\"Texthöjd 3,0 mm\">3</TextHeight><TextHeight DisplayText=\"Texthöjd 3,5 mm\">3.5</TextHeight><TextHeight DisplayText=\"Texthöjd 5,0 mm\">5</TextHeight><TextHeight DisplayText=\"Texthöjd 7,0 mm\">7</TextHeight><TextHeight DisplayText=\"Texthöjd 10,0 mm\">10</TextHeight></TextHeights></configuration>";
-                doc1.LoadXml(txt);
-                XmlNodeList textHeightNodeList = doc1.GetElementsByTagName("TextHeight");
+                XmlDocument defaultsDoc = new XmlDocument();
+                string defaultsXml = "<configuration><TextHeights><TextHeight DisplayText=\"Texthöjd 1,8 mm\">1.8</TextHeight><TextHeight DisplayText=\"Texthöjd 2,5 mm\">2.5</TextHeight><TextHeight DisplayText=\"Texthöjd 3,0 mm\">3</TextHeight><TextHeight DisplayText=\"Texthöjd 3,5 mm\">3.5</TextHeight><TextHeight DisplayText=\"Texthöjd 5,0 mm\">5</TextHeight><TextHeight DisplayText=\"Texthöjd 7,0 mm\">7</TextHeight><TextHeight DisplayText=\"Texthöjd 10,0 mm\">10</TextHeight></TextHeights></configuration>";
+                defaultsDoc.LoadXml(defaultsXml);
+                XmlNodeList textHeightNodeList = defaultsDoc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
                     string displayText = textHeightnode.Attributes["DisplayText"].Value.ToString();
