@@ -245,9 +245,9 @@ namespace iutility
                     PlineWItem item = new PlineWItem();
                     item.DisplayMember = plineWnode.InnerXml;
                     item.ValueMember = plineWnode.InnerXml;
-                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToLower() == "true";
                     if (plineWnode.Attributes["Id"] != null) {
-                        item.Id = plineWnode.Attributes["Id"].Value.ToString().ToLower();
+                        item.Id = plineWnode.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(item);
                 }
@@ -266,10 +266,10 @@ namespace iutility
                     PlineWItem item = new PlineWItem();
                     item.DisplayMember = plineWnode.InnerXml;
                     item.ValueMember = plineWnode.InnerXml;
-                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToLower() == "true";
                     if (plineWnode.Attributes["Id"] != null)
                     {
-                        item.Id = plineWnode.Attributes["Id"].Value.ToString().ToLower();
+                        item.Id = plineWnode.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(item);
                 }
@@ -296,7 +296,7 @@ namespace iutility
                 StringBuilder xmlList = new StringBuilder();
                 foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string nodeText = textHeightNode.Attributes["DisplayText"].Value.ToString();
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value;
                     if (displaytext.ToLower() != nodeText.ToLower())
                     {
                         xmlList.AppendLine(textHeightNode.OuterXml);
@@ -333,7 +333,7 @@ namespace iutility
                 StringBuilder xmlList = new StringBuilder();
                 foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string nodeText = textHeightNode.Attributes["DisplayText"].Value.ToString();
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value;
                     if (displaytext.ToLower() == nodeText.ToLower()){
                         textHeightNode.InnerXml = value;
                         string displayTXT = "Texthöjd " + value.Replace(".", ",") + " mm";
@@ -402,12 +402,12 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
-                    string displayText = textHeightnode.Attributes["DisplayText"].Value.ToString();
+                    string displayText = textHeightnode.Attributes["DisplayText"].Value;
                     dm[displayText] = textHeightnode.InnerXml;
                     HeightItem item = new HeightItem();
                     item.DisplayMember = displayText;
                     item.ValueMember = dm.GetStrParam(displayText);
-                    item.IsCustom = textHeightnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.IsCustom = textHeightnode.Attributes["isCustom"].Value.ToLower() == "true";
                     currentHeightList.Add(item);
                 }
             }
@@ -418,7 +418,7 @@ namespace iutility
                 XmlNodeList textHeightNodeList = defaultsDoc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
-                    string displayText = textHeightnode.Attributes["DisplayText"].Value.ToString();
+                    string displayText = textHeightnode.Attributes["DisplayText"].Value;
                     dm[displayText] = textHeightnode.InnerXml;
                     HeightItem item = new HeightItem();
                     item.DisplayMember = displayText;
