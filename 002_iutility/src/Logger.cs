@@ -35,8 +35,7 @@ namespace iutility
 				
 				if (ex is CustomException)
 				{
-					CustomException oCustom = (CustomException)ex;
-					log.SystemLog(oCustom);
+					log.SystemLog((CustomException)ex);
 				}
 				else
 				{
