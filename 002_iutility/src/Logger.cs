@@ -313,14 +313,14 @@ namespace iutility
 			System.IO.FileInfo fileinfo = null;
 			for(int inx = Properties.LOG_MAX_FILES - 1; inx > 0 ; inx--)
 			{
-				string fm = "";
+				string suffix = "";
 				
 				if (inx > 1)
 				{
-					fm = "_" + (inx - 1).ToString();
+					suffix = "_" + (inx - 1).ToString();
 				}
 				
-				fileinfo = new FileInfo(filename + fm);
+				fileinfo = new FileInfo(filename + suffix);
 				
 				if (fileinfo.Exists)
 				{
