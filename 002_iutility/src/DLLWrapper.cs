@@ -40,11 +40,11 @@ namespace iutility
 
                 foreach (ObjectId textId in sym)
                 {
-                    TextStyleTableRecord ctrTextStyle = tr.GetObject(textId, OpenMode.ForRead) as TextStyleTableRecord;
+                    TextStyleTableRecord textStyle = tr.GetObject(textId, OpenMode.ForRead) as TextStyleTableRecord;
                     // Records with a null or empty name are left out of the result.
-                    if (ctrTextStyle.Name != null && ctrTextStyle.Name != string.Empty)
+                    if (textStyle.Name != null && textStyle.Name != string.Empty)
                     {
-                        list.Add(ctrTextStyle.Name);
+                        list.Add(textStyle.Name);
                     }
                 }
 
@@ -55,40 +55,40 @@ namespace iutility
                     // throws. Calling UpgradeOpen again in a later block is harmless because it is
                     // already open for write.
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Arial";
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Arial";
                     // Add gives the record its owner before its properties and its transaction
                     // registration are set. TextSize 0 leaves the height variable, to be chosen
                     // per text object.
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.TextSize = 0;
-                    ctrTextStyle.FileName = "arial.ttf";
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    sym.Add(textStyle);
+                    textStyle.TextSize = 0;
+                    textStyle.FileName = "arial.ttf";
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 if (list.Where(s => s.ToLower() == "isocp").ToArray().Length == 0)
                 {
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Isocp";
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.TextSize = 0;
-                    ctrTextStyle.FileName = "isocp.shx";
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Isocp";
+                    sym.Add(textStyle);
+                    textStyle.TextSize = 0;
+                    textStyle.FileName = "isocp.shx";
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 if (list.Where(s => s.ToLower() == "isocp2").ToArray().Length == 0)
                 {
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Isocp2";
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.FileName = "isocp2.shx";
-                    ctrTextStyle.TextSize = 0;
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Isocp2";
+                    sym.Add(textStyle);
+                    textStyle.FileName = "isocp2.shx";
+                    textStyle.TextSize = 0;
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 // Commit is needed for the new styles to persist; without it the whole transaction
@@ -113,10 +113,10 @@ namespace iutility
 
                 foreach (ObjectId ltId in sym)
                 {
-                    LinetypeTableRecord ctrLineType = tr.GetObject(ltId, OpenMode.ForRead) as LinetypeTableRecord;
-                    if (ctrLineType.Name != null && ctrLineType.Name != string.Empty)
+                    LinetypeTableRecord lineType = tr.GetObject(ltId, OpenMode.ForRead) as LinetypeTableRecord;
+                    if (lineType.Name != null && lineType.Name != string.Empty)
                     {
-                        list.Add(ctrLineType.Name);
+                        list.Add(lineType.Name);
                     }
                 }
                 tr.Commit();
