@@ -216,10 +216,10 @@ namespace iutility
             doc.XmlResolver = null;
             doc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
             XmlNodeList plineWidths = doc.GetElementsByTagName("PlineWidths");
-            XmlNode nodeplineWidths = plineWidths[0];
+            XmlNode plineWidthsNode = plineWidths[0];
             // value is concatenated into raw XML, so a value containing markup changes the
             // document structure or makes the assignment throw.
-            nodeplineWidths.InnerXml = nodeplineWidths.InnerXml + "<PlineWidth isCustom=\"true\" Id=\"" + System.Guid.NewGuid().ToString() + "\" >" + value + "</PlineWidth>";
+            plineWidthsNode.InnerXml = plineWidthsNode.InnerXml + "<PlineWidth isCustom=\"true\" Id=\"" + System.Guid.NewGuid().ToString() + "\" >" + value + "</PlineWidth>";
             doc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
 
         }
@@ -375,10 +375,10 @@ namespace iutility
                 doc.XmlResolver = null;
                 doc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 XmlNodeList textHeights = doc.GetElementsByTagName("TextHeights");
-                XmlNode texthgts = textHeights[0];
+                XmlNode textHeightsNode = textHeights[0];
                 // displaytext and value go into raw XML unescaped; a quote in displaytext breaks
                 // the attribute.
-                texthgts.InnerXml = texthgts.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + displaytext + "\">" + value + "</TextHeight>";
+                textHeightsNode.InnerXml = textHeightsNode.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + displaytext + "\">" + value + "</TextHeight>";
                 doc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
             }
 
