@@ -12,11 +12,11 @@ namespace iutility
 		public static void Load(string sFilePath)
 		{
 			dmMsg = new DataMap();
-			System.Xml.XmlDocument Msgs = new System.Xml.XmlDocument();
-			Msgs.XmlResolver = null;
-			Msgs.Load(sFilePath);
+			System.Xml.XmlDocument msgDoc = new System.Xml.XmlDocument();
+			msgDoc.XmlResolver = null;
+			msgDoc.Load(sFilePath);
 			
-			System.Xml.XmlNodeList messages = Msgs.DocumentElement.ChildNodes;
+			System.Xml.XmlNodeList messages = msgDoc.DocumentElement.ChildNodes;
 			foreach(System.Xml.XmlNode message in messages){
 				if (!message.NodeType.Equals(System.Xml.XmlNodeType.Comment)){
 					foreach(System.Xml.XmlNode node in message.ChildNodes){
