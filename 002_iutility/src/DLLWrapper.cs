@@ -441,8 +441,7 @@ namespace iutility
         public static bool AddSupportPath()
         {
             try{
-            object app = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
-                return AddSupportPath(app);
+                return AddSupportPath(Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication);
             }catch(Exception e){
                 MessageBox.Show("Error AddSupportPath() " + e.Message + " " + e.StackTrace);
                 return false;

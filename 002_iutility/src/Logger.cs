@@ -39,8 +39,7 @@ namespace iutility
 				}
 				else
 				{
-					String pageMsg = Messages.Get("FORMCE001");
-					log.ErrorLog(pageMsg);
+					log.ErrorLog(Messages.Get("FORMCE001"));
 					String msg = 
 						System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + 
 						" >> " + 
