@@ -40,11 +40,11 @@ namespace iutility
 
                 foreach (ObjectId textId in sym)
                 {
-                    TextStyleTableRecord ctrTextStyle = tr.GetObject(textId, OpenMode.ForRead) as TextStyleTableRecord;
+                    TextStyleTableRecord textStyle = tr.GetObject(textId, OpenMode.ForRead) as TextStyleTableRecord;
                     // Records with a null or empty name are left out of the result.
-                    if (ctrTextStyle.Name != null && ctrTextStyle.Name != string.Empty)
+                    if (textStyle.Name != null && textStyle.Name != string.Empty)
                     {
-                        list.Add(ctrTextStyle.Name);
+                        list.Add(textStyle.Name);
                     }
                 }
 
@@ -55,40 +55,40 @@ namespace iutility
                     // throws. Calling UpgradeOpen again in a later block is harmless because it is
                     // already open for write.
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Arial";
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Arial";
                     // Add gives the record its owner before its properties and its transaction
                     // registration are set. TextSize 0 leaves the height variable, to be chosen
                     // per text object.
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.TextSize = 0;
-                    ctrTextStyle.FileName = "arial.ttf";
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    sym.Add(textStyle);
+                    textStyle.TextSize = 0;
+                    textStyle.FileName = "arial.ttf";
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 if (list.Where(s => s.ToLower() == "isocp").ToArray().Length == 0)
                 {
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Isocp";
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.TextSize = 0;
-                    ctrTextStyle.FileName = "isocp.shx";
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Isocp";
+                    sym.Add(textStyle);
+                    textStyle.TextSize = 0;
+                    textStyle.FileName = "isocp.shx";
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 if (list.Where(s => s.ToLower() == "isocp2").ToArray().Length == 0)
                 {
                     sym.UpgradeOpen();
-                    TextStyleTableRecord ctrTextStyle = new TextStyleTableRecord();
-                    ctrTextStyle.Name = "Isocp2";
-                    sym.Add(ctrTextStyle);
-                    ctrTextStyle.FileName = "isocp2.shx";
-                    ctrTextStyle.TextSize = 0;
-                    list.Add(ctrTextStyle.Name);
-                    tr.AddNewlyCreatedDBObject(ctrTextStyle, true);
+                    TextStyleTableRecord textStyle = new TextStyleTableRecord();
+                    textStyle.Name = "Isocp2";
+                    sym.Add(textStyle);
+                    textStyle.FileName = "isocp2.shx";
+                    textStyle.TextSize = 0;
+                    list.Add(textStyle.Name);
+                    tr.AddNewlyCreatedDBObject(textStyle, true);
                 }
 
                 // Commit is needed for the new styles to persist; without it the whole transaction
@@ -113,10 +113,10 @@ namespace iutility
 
                 foreach (ObjectId ltId in sym)
                 {
-                    LinetypeTableRecord ctrLineType = tr.GetObject(ltId, OpenMode.ForRead) as LinetypeTableRecord;
-                    if (ctrLineType.Name != null && ctrLineType.Name != string.Empty)
+                    LinetypeTableRecord lineType = tr.GetObject(ltId, OpenMode.ForRead) as LinetypeTableRecord;
+                    if (lineType.Name != null && lineType.Name != string.Empty)
                     {
-                        list.Add(ctrLineType.Name);
+                        list.Add(lineType.Name);
                     }
                 }
                 tr.Commit();
@@ -140,22 +140,22 @@ namespace iutility
                 XmlNodeList plineWNodeList = doc.GetElementsByTagName("PlineWidth");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in plineWNodeList)
+                foreach (XmlNode plineWNode in plineWNodeList)
                 {
-                    if (textHeihgtnode.Attributes["Id"] == null || textHeihgtnode.Attributes["Id"].Value.ToLower() != Id.ToLower())
+                    if (plineWNode.Attributes["Id"] == null || plineWNode.Attributes["Id"].Value.ToLower() != Id.ToLower())
                     {
-                        xmlList.AppendLine(textHeihgtnode.OuterXml);
+                        xmlList.AppendLine(plineWNode.OuterXml);
                     }
                 }
                 // The file is loaded a second time so that the PlineWidths container can be
                 // overwritten with the kept nodes. This throws (and returns false) if the file has
                 // no PlineWidths element.
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList plineWNodes = doc1.GetElementsByTagName("PlineWidths");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList plineWNodes = outputDoc.GetElementsByTagName("PlineWidths");
                 plineWNodes[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -180,23 +180,23 @@ namespace iutility
                 XmlNodeList plineWNodeList = doc.GetElementsByTagName("PlineWidth");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in plineWNodeList)
+                foreach (XmlNode plineWNode in plineWNodeList)
                 {
-                    if (textHeihgtnode.Attributes["Id"] != null)
+                    if (plineWNode.Attributes["Id"] != null)
                     {
-                        if (textHeihgtnode.Attributes["Id"].Value.ToLower() == Id.ToLower())
+                        if (plineWNode.Attributes["Id"].Value.ToLower() == Id.ToLower())
                         {
-                            textHeihgtnode.InnerXml = newvalue;
+                            plineWNode.InnerXml = newvalue;
                         }
                     }
-                    xmlList.AppendLine(textHeihgtnode.OuterXml);
+                    xmlList.AppendLine(plineWNode.OuterXml);
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList plineWNodes = doc1.GetElementsByTagName("PlineWidths");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList plineWNodes = outputDoc.GetElementsByTagName("PlineWidths");
                 plineWNodes[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -216,10 +216,10 @@ namespace iutility
             doc.XmlResolver = null;
             doc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
             XmlNodeList plineWidths = doc.GetElementsByTagName("PlineWidths");
-            XmlNode nodeplineWidths = plineWidths[0];
+            XmlNode plineWidthsNode = plineWidths[0];
             // value is concatenated into raw XML, so a value containing markup changes the
             // document structure or makes the assignment throw.
-            nodeplineWidths.InnerXml = nodeplineWidths.InnerXml + "<PlineWidth isCustom=\"true\" Id=\"" + System.Guid.NewGuid().ToString() + "\" >" + value + "</PlineWidth>";
+            plineWidthsNode.InnerXml = plineWidthsNode.InnerXml + "<PlineWidth isCustom=\"true\" Id=\"" + System.Guid.NewGuid().ToString() + "\" >" + value + "</PlineWidth>";
             doc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
 
         }
@@ -245,31 +245,31 @@ namespace iutility
                     PlineWItem item = new PlineWItem();
                     item.DisplayMember = plineWnode.InnerXml;
                     item.ValueMember = plineWnode.InnerXml;
-                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToLower() == "true";
                     if (plineWnode.Attributes["Id"] != null) {
-                        item.Id = plineWnode.Attributes["Id"].Value.ToString().ToLower();
+                        item.Id = plineWnode.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(item);
                 }
             }
             catch (Exception e)
             {
-                XmlDocument doc1 = new XmlDocument();
+                XmlDocument defaultsDoc = new XmlDocument();
                 // Built-in defaults from 0 to 100; none has an Id, so they cannot be matched by
                 // Update or Remove.
-                string txt="<configuration><PlineWidths><PlineWidth isCustom=\"false\">0</PlineWidth><PlineWidth isCustom=\"false\">0.1</PlineWidth><PlineWidth isCustom=\"false\">0.2</PlineWidth><PlineWidth isCustom=\"false\">0.3</PlineWidth><PlineWidth isCustom=\"false\">0.4</PlineWidth><PlineWidth isCustom=\"false\">0.5</PlineWidth><PlineWidth isCustom=\"false\">0.6</PlineWidth><PlineWidth isCustom=\"false\">0.7</PlineWidth><PlineWidth isCustom=\"false\">0.8</PlineWidth><PlineWidth isCustom=\"false\">0.9</PlineWidth><PlineWidth isCustom=\"false\">1</PlineWidth><PlineWidth isCustom=\"false\">2</PlineWidth><PlineWidth isCustom=\"false\">3</PlineWidth><PlineWidth isCustom=\"false\">4</PlineWidth><PlineWidth isCustom=\"false\">5</PlineWidth><PlineWidth isCustom=\"false\">6</PlineWidth><PlineWidth isCustom=\"false\">7</PlineWidth><PlineWidth isCustom=\"false\">8</PlineWidth><PlineWidth isCustom=\"false\">9</PlineWidth><PlineWidth isCustom=\"false\">10</PlineWidth><PlineWidth isCustom=\"false\">20</PlineWidth><PlineWidth isCustom=\"false\">30</PlineWidth><PlineWidth isCustom=\"false\">40</PlineWidth><PlineWidth isCustom=\"false\">50</PlineWidth><PlineWidth isCustom=\"false\">60</PlineWidth><PlineWidth isCustom=\"false\">70</PlineWidth><PlineWidth isCustom=\"false\">80</PlineWidth><PlineWidth isCustom=\"false\">90</PlineWidth><PlineWidth isCustom=\"false\">100</PlineWidth></PlineWidths></configuration>";
+                string defaultsXml="<configuration><PlineWidths><PlineWidth isCustom=\"false\">0</PlineWidth><PlineWidth isCustom=\"false\">0.1</PlineWidth><PlineWidth isCustom=\"false\">0.2</PlineWidth><PlineWidth isCustom=\"false\">0.3</PlineWidth><PlineWidth isCustom=\"false\">0.4</PlineWidth><PlineWidth isCustom=\"false\">0.5</PlineWidth><PlineWidth isCustom=\"false\">0.6</PlineWidth><PlineWidth isCustom=\"false\">0.7</PlineWidth><PlineWidth isCustom=\"false\">0.8</PlineWidth><PlineWidth isCustom=\"false\">0.9</PlineWidth><PlineWidth isCustom=\"false\">1</PlineWidth><PlineWidth isCustom=\"false\">2</PlineWidth><PlineWidth isCustom=\"false\">3</PlineWidth><PlineWidth isCustom=\"false\">4</PlineWidth><PlineWidth isCustom=\"false\">5</PlineWidth><PlineWidth isCustom=\"false\">6</PlineWidth><PlineWidth isCustom=\"false\">7</PlineWidth><PlineWidth isCustom=\"false\">8</PlineWidth><PlineWidth isCustom=\"false\">9</PlineWidth><PlineWidth isCustom=\"false\">10</PlineWidth><PlineWidth isCustom=\"false\">20</PlineWidth><PlineWidth isCustom=\"false\">30</PlineWidth><PlineWidth isCustom=\"false\">40</PlineWidth><PlineWidth isCustom=\"false\">50</PlineWidth><PlineWidth isCustom=\"false\">60</PlineWidth><PlineWidth isCustom=\"false\">70</PlineWidth><PlineWidth isCustom=\"false\">80</PlineWidth><PlineWidth isCustom=\"false\">90</PlineWidth><PlineWidth isCustom=\"false\">100</PlineWidth></PlineWidths></configuration>";
 
-                doc1.LoadXml(txt);
-                XmlNodeList plineWNodeList = doc1.GetElementsByTagName("PlineWidth");
+                defaultsDoc.LoadXml(defaultsXml);
+                XmlNodeList plineWNodeList = defaultsDoc.GetElementsByTagName("PlineWidth");
                 foreach (XmlNode plineWnode in plineWNodeList)
                 {
                     PlineWItem item = new PlineWItem();
                     item.DisplayMember = plineWnode.InnerXml;
                     item.ValueMember = plineWnode.InnerXml;
-                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.IsCustom = plineWnode.Attributes["isCustom"].Value.ToLower() == "true";
                     if (plineWnode.Attributes["Id"] != null)
                     {
-                        item.Id = plineWnode.Attributes["Id"].Value.ToString().ToLower();
+                        item.Id = plineWnode.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(item);
                 }
@@ -294,20 +294,20 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
 
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in textHeightNodeList)
+                foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string DisplayText = textHeihgtnode.Attributes["DisplayText"].Value.ToString();
-                    if (displaytext.ToLower() != DisplayText.ToLower())
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value;
+                    if (displaytext.ToLower() != nodeText.ToLower())
                     {
-                        xmlList.AppendLine(textHeihgtnode.OuterXml);
+                        xmlList.AppendLine(textHeightNode.OuterXml);
                     }
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList textHeights = doc1.GetElementsByTagName("TextHeights");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList textHeights = outputDoc.GetElementsByTagName("TextHeights");
                 textHeights[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -331,22 +331,22 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
  
                 StringBuilder xmlList = new StringBuilder();
-                foreach (XmlNode textHeihgtnode in textHeightNodeList)
+                foreach (XmlNode textHeightNode in textHeightNodeList)
                 {
-                    string DisplayText = textHeihgtnode.Attributes["DisplayText"].Value.ToString();
-                    if (displaytext.ToLower() == DisplayText.ToLower()){
-                        textHeihgtnode.InnerXml = value;
+                    string nodeText = textHeightNode.Attributes["DisplayText"].Value;
+                    if (displaytext.ToLower() == nodeText.ToLower()){
+                        textHeightNode.InnerXml = value;
                         string displayTXT = "Texthöjd " + value.Replace(".", ",") + " mm";
-                        textHeihgtnode.Attributes["DisplayText"].Value = displayTXT;
+                        textHeightNode.Attributes["DisplayText"].Value = displayTXT;
                     }
-                    xmlList.AppendLine(textHeihgtnode.OuterXml);
+                    xmlList.AppendLine(textHeightNode.OuterXml);
                 }
-                XmlDocument doc1 = new XmlDocument();
-                doc1.XmlResolver = null;
-                doc1.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
-                XmlNodeList textHeights = doc1.GetElementsByTagName("TextHeights");
+                XmlDocument outputDoc = new XmlDocument();
+                outputDoc.XmlResolver = null;
+                outputDoc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                XmlNodeList textHeights = outputDoc.GetElementsByTagName("TextHeights");
                 textHeights[0].InnerXml = xmlList.ToString();
-                doc1.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
+                outputDoc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 return true;
             }
             catch (Exception e)
@@ -375,10 +375,10 @@ namespace iutility
                 doc.XmlResolver = null;
                 doc.Load(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
                 XmlNodeList textHeights = doc.GetElementsByTagName("TextHeights");
-                XmlNode texthgts = textHeights[0];
+                XmlNode textHeightsNode = textHeights[0];
                 // displaytext and value go into raw XML unescaped; a quote in displaytext breaks
                 // the attribute.
-                texthgts.InnerXml = texthgts.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + displaytext + "\">" + value + "</TextHeight>";
+                textHeightsNode.InnerXml = textHeightsNode.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + displaytext + "\">" + value + "</TextHeight>";
                 doc.Save(GblVal.AppPath + "\\IxdeRoBRANDLTLine.config");
             }
 
@@ -390,7 +390,7 @@ namespace iutility
         /// overwrite each other in the map but are still both added to the list. On failure, the
         /// built-in defaults are added after any entries already read.
         /// </summary>
-        public static DataMap GetTexHeightList()
+        public static DataMap GetTextHeightList()
         {
             DataMap dm = new DataMap();
             currentHeightList = new List<HeightItem>();
@@ -402,23 +402,23 @@ namespace iutility
                 XmlNodeList textHeightNodeList = doc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
-                    string txt = textHeightnode.Attributes["DisplayText"].Value.ToString();
-                    dm[txt] = textHeightnode.InnerXml;
+                    string displayText = textHeightnode.Attributes["DisplayText"].Value;
+                    dm[displayText] = textHeightnode.InnerXml;
                     HeightItem item = new HeightItem();
-                    item.DisplayMember = txt;
-                    item.ValueMember = dm.GetStrParam(txt);
-                    item.IsCustom = textHeightnode.Attributes["isCustom"].Value.ToString().ToLower() == "true";
+                    item.DisplayMember = displayText;
+                    item.ValueMember = dm.GetStrParam(displayText);
+                    item.IsCustom = textHeightnode.Attributes["isCustom"].Value.ToLower() == "true";
                     currentHeightList.Add(item);
                 }
             }
             catch(Exception e){
-                XmlDocument doc1 = new XmlDocument();
-                string txt = "<configuration><TextHeights><TextHeight DisplayText=\"Texthöjd 1,8 mm\">1.8</TextHeight><TextHeight DisplayText=\"Texthöjd 2,5 mm\">2.5</TextHeight><TextHeight DisplayText=\"Texthöjd 3,0 mm\">3</TextHeight><TextHeight DisplayText=\"Texthöjd 3,5 mm\">3.5</TextHeight><TextHeight DisplayText=\"Texthöjd 5,0 mm\">5</TextHeight><TextHeight DisplayText=\"Texthöjd 7,0 mm\">7</TextHeight><TextHeight DisplayText=\"Texthöjd 10,0 mm\">10</TextHeight></TextHeights></configuration>";
-                doc1.LoadXml(txt);
-                XmlNodeList textHeightNodeList = doc1.GetElementsByTagName("TextHeight");
+                XmlDocument defaultsDoc = new XmlDocument();
+                string defaultsXml = "<configuration><TextHeights><TextHeight DisplayText=\"Texthöjd 1,8 mm\">1.8</TextHeight><TextHeight DisplayText=\"Texthöjd 2,5 mm\">2.5</TextHeight><TextHeight DisplayText=\"Texthöjd 3,0 mm\">3</TextHeight><TextHeight DisplayText=\"Texthöjd 3,5 mm\">3.5</TextHeight><TextHeight DisplayText=\"Texthöjd 5,0 mm\">5</TextHeight><TextHeight DisplayText=\"Texthöjd 7,0 mm\">7</TextHeight><TextHeight DisplayText=\"Texthöjd 10,0 mm\">10</TextHeight></TextHeights></configuration>";
+                defaultsDoc.LoadXml(defaultsXml);
+                XmlNodeList textHeightNodeList = defaultsDoc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode textHeightnode in textHeightNodeList)
                 {
-                    string displayText = textHeightnode.Attributes["DisplayText"].Value.ToString();
+                    string displayText = textHeightnode.Attributes["DisplayText"].Value;
                     dm[displayText] = textHeightnode.InnerXml;
                     HeightItem item = new HeightItem();
                     item.DisplayMember = displayText;
@@ -441,8 +441,7 @@ namespace iutility
         public static bool AddSupportPath()
         {
             try{
-            object app = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
-                return AddSupportPath(app);
+                return AddSupportPath(Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication);
             }catch(Exception e){
                 MessageBox.Show("Error AddSupportPath() " + e.Message + " " + e.StackTrace);
                 return false;

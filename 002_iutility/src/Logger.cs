@@ -35,13 +35,11 @@ namespace iutility
 				
 				if (ex is CustomException)
 				{
-					CustomException oCustom = (CustomException)ex;
-					log.SystemLog(oCustom);
+					log.SystemLog((CustomException)ex);
 				}
 				else
 				{
-					String pageMsg = Messages.Get("FORMCE001");
-					log.ErrorLog(pageMsg);
+					log.ErrorLog(Messages.Get("FORMCE001"));
 					String msg = 
 						System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + 
 						" >> " + 
@@ -59,7 +57,7 @@ namespace iutility
 
 	public class Logger
 	{
-		#region Çü½ÄÀÎÅÍÆäÀÌ½º
+		#region Log categories
 		enum LogCat{
 			DEBUG,
 			TRACE,
@@ -68,7 +66,7 @@ namespace iutility
 		}
 		#endregion
 		
-		#region º¯¼öÁ¤ÀÇ
+		#region Fields
 		private	string	sInfoStr;
 		private	string	sFileDebug;
 		private	string	sFileTrace;
@@ -76,7 +74,7 @@ namespace iutility
 		private	string	sFileSql;
 		#endregion
 		
-		#region »ý¼ºÀÚ
+		#region Constructor
 		public	Logger(string sPageId, string sUserId )
 		{
 			sInfoStr	= sPageId + " " + sUserId;
@@ -84,7 +82,7 @@ namespace iutility
 		}
 		#endregion
 		
-		#region ¼³Á¤ ÃÊ±âÈ­
+		#region Settings
 		/// <summary>
 		/// Each category file falls back to Debug.log when its name is unset. The error file is
 		/// rooted at GblVal.AppPath, while the others are rooted at the startup folder.
@@ -314,14 +312,14 @@ namespace iutility
 			System.IO.FileInfo fileinfo = null;
 			for(int inx = Properties.LOG_MAX_FILES - 1; inx > 0 ; inx--)
 			{
-				string fm = "";
+				string suffix = "";
 				
 				if (inx > 1)
 				{
-					fm = "_" + (inx - 1).ToString();
+					suffix = "_" + (inx - 1).ToString();
 				}
 				
-				fileinfo = new FileInfo(filename + fm);
+				fileinfo = new FileInfo(filename + suffix);
 				
 				if (fileinfo.Exists)
 				{
