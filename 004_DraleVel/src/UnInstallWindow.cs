@@ -185,25 +185,24 @@ namespace DraleVel
             griduninstallprogress.Visibility = Visibility.Visible;
             this.Cursor = Cursors.Wait;
             AsyncUnInstall UninstallDelegate = new AsyncUnInstall(btn_UnInstall_Click);
-            AsyncCallback UninstallCallback = new AsyncCallback(callbackuninstall_1);
+            AsyncCallback UninstallCallback = new AsyncCallback(callbackUninstallFinished);
             UninstallDelegate.BeginInvoke(this.Dispatcher, UninstallCallback, null);
         }
 
-        private void callbackuninstall_1(IAsyncResult ar)
+        private void callbackUninstallFinished(IAsyncResult ar)
         {
             AsyncResult res = (AsyncResult)ar;
             AsyncUnInstall del = (AsyncUnInstall)res.AsyncDelegate;
 
             bool returnresult = del.EndInvoke(ar);
             if (!returnresult) return;
-            ThreadStart updatearegisterfile = () => UpdateMainWindowAfterUninstall ("Uninstalled Successfully Completed");
-            Thread starttd = new Thread(updatearegisterfile);
-            starttd.Start();
+            ThreadStart showResult = () => UpdateMainWindowAfterUninstall ("Uninstalled Successfully Completed");
+            Thread resultThread = new Thread(showResult);
+            resultThread.Start();
         }
 
         private void UpdateMainWindowAfterUninstall(string msg)
         {
-            bool isupdatedone = true;
             Dispatcher.BeginInvoke(
             DispatcherPriority.Background, new SendOrPostCallback(delegate
             {
@@ -304,60 +303,60 @@ namespace DraleVel
     "IxdeRoBRANDLT.mnu", "IxdeRoBRANDLT.mnr", "IxdeRoBRANDLT.cuix", "IxdeRoBRAND_acad.lsp", "IxdeRo_BRAND_manual.pdf", "IxdeRo_BRAND_LT_manual.pdf", "IxdeRoBRAND32.zrx", "Interop.ZWCAD.dll", "IxdeRoBRANDLT.ico"};
 
             List<string> newdeletefilenames = new List<string>();
-            foreach (string i in deletefilenames)
+            foreach (string name in deletefilenames)
             {
-                if (i.ToLower() == "interop.intellicad.dll")
+                if (name.ToLower() == "interop.intellicad.dll")
                 {
                     if (!InstalledproductName.ToLower().Contains("progecad"))
                     {
-                        newdeletefilenames.Add(i);
+                        newdeletefilenames.Add(name);
                     }
                 }
 
-                else if (i.ToLower() == "interop.zwcad.dll")
+                else if (name.ToLower() == "interop.zwcad.dll")
                 {
                     if (!InstalledproductName.ToLower().Contains("zwcad"))
                     {
-                        newdeletefilenames.Add(i);
+                        newdeletefilenames.Add(name);
                     }
                 }
 
-                else if (i.ToLower() == "managedwrapper.dll")
+                else if (name.ToLower() == "managedwrapper.dll")
                 {
                     if (!InstalledproductName.ToLower().Contains("zwcad"))
                     {
-                        newdeletefilenames.Add(i);
+                        newdeletefilenames.Add(name);
                     }
                 }
 
                 else
                 {
-                    newdeletefilenames.Add(i);
+                    newdeletefilenames.Add(name);
                 }
             }
             deletefilenames = newdeletefilenames.ToArray();
             int filescount = (File.ReadAllLines(uninstLogInfo.FullName)).Length + deletefilenames.Length;
             int fileindex = 1;
 
-            string line1 = string.Empty;
+            string logLine = string.Empty;
 
             using (StreamReader reader = new StreamReader(uninstLogInfo.FullName))
             {
-                while ((line1 = reader.ReadLine()) != null)
+                while ((logLine = reader.ReadLine()) != null)
                 {
 
                     try
                     {
-                        FileInfo deletefileinfo = new FileInfo(uninstLogInfo.DirectoryName + "\\" + line1.Trim());
+                        FileInfo deletefileinfo = new FileInfo(uninstLogInfo.DirectoryName + "\\" + logLine.Trim());
                         updateStatus("Deleting File : " + deletefileinfo.Name);
                         if (deletefileinfo.Exists)
                         {
                             deletefileinfo.Delete();
                         }
                         int currentindex = fileindex;
-                        ThreadStart hh2Start = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount * 1.0);
-                        Thread startworker2 = new Thread(hh2Start);
-                        startworker2.Start();
+                        ThreadStart setProgress = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount);
+                        Thread progressThread = new Thread(setProgress);
+                        progressThread.Start();
 
                         fileindex++;
                     }
@@ -386,45 +385,45 @@ namespace DraleVel
                 }
             }
 
-            Regfun regfu = new Regfun();
+            Regfun regfun = new Regfun();
 
             Vars.IsRepairMode = InstallMode.UnInstall;
-            string line2 = string.Empty;
-            using (StreamReader reader2 = new StreamReader(infoinstFinfo.FullName))
+            string productLine = string.Empty;
+            using (StreamReader productReader = new StreamReader(infoinstFinfo.FullName))
             {
-                while ((line2 = reader2.ReadLine()) != null)
+                while ((productLine = productReader.ReadLine()) != null)
                 {
 
                     try
                     {
-                        string pickedPath = line2.Trim().Split('$')[0];
+                        string pickedPath = productLine.Trim().Split('$')[0];
 
                         FileInfo deletefileinfo = null;
 
-                        regfu.doAutoCAD(line2.Trim().Split('$')[2]);
+                        regfun.doAutoCAD(productLine.Trim().Split('$')[2]);
                         if (Vars.acadList.Count != 0)
                         {
                             string[] vals = (string[])Vars.acadList[0];
-                            regfu.doUnInstall(vals[1], vals[2]);
+                            regfun.doUnInstall(vals[1], vals[2]);
                         }
 
-                        foreach (string j in deletefilenames)
+                        foreach (string name in deletefilenames)
                         {
-                            deletefileinfo = new FileInfo(pickedPath + "\\" + j);
+                            deletefileinfo = new FileInfo(pickedPath + "\\" + name);
                             updateStatus("Deleting File : " + deletefileinfo.Name);
                             if (deletefileinfo.Exists)
                             {
                                 deletefileinfo.Delete();
                             }
                             int currentindex = fileindex;
-                            ThreadStart hh3Start = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount * 1.0);
-                            Thread startworker3 = new Thread(hh3Start);
-                            startworker3.Start();
+                            ThreadStart setProgress = () => SetProgressBarValue(progressBar1, currentindex * 100.0 / filescount);
+                            Thread progressThread = new Thread(setProgress);
+                            progressThread.Start();
 
                             fileindex++;
 
-                            deletefileinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + j);
-                            if (deletefileinfo.Exists && j.ToLower() != "brandui.dll")
+                            deletefileinfo = new FileInfo(uninstLogInfo.Directory.FullName + "\\" + name);
+                            if (deletefileinfo.Exists && name.ToLower() != "brandui.dll")
                             {
                                 deletefileinfo.Delete();
                             }
@@ -635,14 +634,13 @@ namespace DraleVel
 
         private void updateStatus (string p)
         {
-            ThreadStart updatearegisterfile = () => UpdateProgress(p);
-            Thread starttd = new Thread(updatearegisterfile);
-            starttd.Start();
+            ThreadStart showStatus = () => UpdateProgress(p);
+            Thread statusThread = new Thread(showStatus);
+            statusThread.Start();
         }
 
         private void UpdateProgress (string msg)
         {
-            bool isupdatedone = true;
             Dispatcher.BeginInvoke(
             DispatcherPriority.Background, new SendOrPostCallback(delegate
             {
@@ -652,7 +650,6 @@ namespace DraleVel
 
         private void SetProgressBarMax(ProgressBar progressbar, int length)
         {
-            bool isupdatedone = true;
             Dispatcher.BeginInvoke(
             DispatcherPriority.Background, new SendOrPostCallback(delegate
             {
@@ -663,7 +660,6 @@ namespace DraleVel
 
         private void SetProgressBarValue(ProgressBar progressbar, double value)
         {
-            bool isupdatedone = true;
             Dispatcher.BeginInvoke(
             DispatcherPriority.Background, new SendOrPostCallback(delegate
             {
@@ -683,7 +679,6 @@ namespace DraleVel
 
         private void UpdateProgressLayout(UI_UnInstallProgress uiprogress)
         {
-            bool isupdatedone = true;
             Dispatcher.BeginInvoke(
             DispatcherPriority.Background, new SendOrPostCallback(delegate
             {
