@@ -401,9 +401,9 @@ namespace DraleVel
         cadProgram = "AutoCAD LT";
       }
 
-      var prs = Process.GetProcesses().Where(p => (p.ProcessName.ToLower() == "acadlt")).ToArray();
+      var cadProcesses = Process.GetProcesses().Where(p => (p.ProcessName.ToLower() == "acadlt")).ToArray();
 
-      if (prs.Length != 0)
+      if (cadProcesses.Length != 0)
       {
         System.Windows.Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + cadProgram + " stängas.");
         System.Environment.Exit(0);
@@ -480,8 +480,8 @@ namespace DraleVel
     /// </summary>
     private void callbackCleanup(IAsyncResult ar)
     {     
-      System.Runtime.Remoting.Messaging.AsyncResult ca = (System.Runtime.Remoting.Messaging.AsyncResult)ar;
-      AsyncCleanup del = (AsyncCleanup)ca.AsyncDelegate;
+      System.Runtime.Remoting.Messaging.AsyncResult result = (System.Runtime.Remoting.Messaging.AsyncResult)ar;
+      AsyncCleanup del = (AsyncCleanup)result.AsyncDelegate;
 
       string path = del.EndInvoke(ar);
 
@@ -673,20 +673,15 @@ namespace DraleVel
     {
       var frmCADCleanup = new frmMain();
       frmCADCleanup.dispatcher = _dispatcher;
-      frmCADCleanup.Form1_Load(null, null);
+      frmCADCleanup.frmMain_Load(null, null);
       frmCADCleanup.FillProductList();
 
       var selectedprograms = frmCADCleanup.uninstallprograms.CheckedItems.Cast<string>().ToList();
 
-      string path = null;
-
       var uninstalllist = selectedprograms.OrderBy(a => a).ToArray<string>();
       var firstuninstall = uninstalllist.FirstOrDefault();
 
-      path = frmCADCleanup.button1_Click(uiprogress, firstuninstall);
-
-
-      return path;
+      return frmCADCleanup.RemoveFromProduct(uiprogress, firstuninstall);
     }
 
     /// <summary>

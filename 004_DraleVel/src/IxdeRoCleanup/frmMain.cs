@@ -22,10 +22,10 @@ namespace IxdeRoCleanup
         {
             Text = Vars.brandcaption;
             Controls.Add(uninstallprograms);
-            Load += Form1_Load;
+            Load += frmMain_Load;
         }
 
-        public void Form1_Load(object sender, EventArgs e)
+        public void frmMain_Load(object sender, EventArgs e)
         {
             GblVal.IsCADClosed = false;
             GblVal.IsFilesClosed = false;
@@ -48,7 +48,7 @@ namespace IxdeRoCleanup
         /// <summary>
         /// Takes the add-on out of the program's profiles and deletes its files there; gives the program's folder.
         /// </summary>
-        public string button1_Click(System.Windows.Controls.ProgressBar uiprogress, string productName)
+        public string RemoveFromProduct(System.Windows.Controls.ProgressBar uiprogress, string productName)
         {
             string[] product = products.Cast<string[]>().FirstOrDefault(p => p[0] == productName);
             if (product == null) return null;
