@@ -73,20 +73,20 @@ namespace DraleVel
             // children are left when this runs again.
             stackpanelyesno.Children.RemoveAt(1);
 
-            string value = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+            string uninstallKeyPath = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
             // Looks up the install log path under the current version's Uninstall key first. Then
             // it tries each previous version key in array order, and the first non-null value
             // wins. An exception on one key is shown and the loop goes on to the next.
-            string str3 = RFunct.ReadValue(Registry.LocalMachine, value + @"\" + Vars.vvsdirektVersion, "UnstLogPath");
-            if (str3 == null)
+            string unstLogPath = RFunct.ReadValue(Registry.LocalMachine, uninstallKeyPath + @"\" + Vars.vvsdirektVersion, "UnstLogPath");
+            if (unstLogPath == null)
             {
                 for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
                 {
                     try
                     {
-                        str3 = RFunct.ReadValue(Registry.LocalMachine, value + @"\" + Vars.vvsdirektVersionPrevious[i],
+                        unstLogPath = RFunct.ReadValue(Registry.LocalMachine, uninstallKeyPath + @"\" + Vars.vvsdirektVersionPrevious[i],
                                                 "UnstLogPath");
-                        if (str3 != null)
+                        if (unstLogPath != null)
                         {
                             break;
                         }
@@ -98,7 +98,7 @@ namespace DraleVel
                 }
             }
 
-            if (str3 == null)
+            if (unstLogPath == null)
             {
                 System.Windows.Forms.MessageBox.Show("Error: Saknar installations LOG fil. Reparation misslyckades.", Vars.vvsdirektVersion);
                 UpdateMainWindow("Repair failed");
@@ -107,9 +107,9 @@ namespace DraleVel
 
             // The repair folder is the folder of the install log file. For example, a log at
             // "dir\sub\install.log" gives "dir\sub".
-            Vars.RepairPath = new System.IO.FileInfo(str3).Directory.FullName;
+            Vars.RepairPath = new System.IO.FileInfo(unstLogPath).Directory.FullName;
             Vars.IsRepairMode = InstallMode.Repair;
-            FileInfo fi = new FileInfo(str3);
+            FileInfo fi = new FileInfo(unstLogPath);
             Vars.IxdeRopath = fi.Directory.FullName;
             // The config file is expected next to the log, named vvsfilename + "LT.config". For
             // example, "abc" gives "abcLT.config". If it is missing, the repair stops before any
@@ -235,8 +235,8 @@ namespace DraleVel
 
             AsyncResult result = (AsyncResult)ar;
             AsyncCopyfile ac = (AsyncCopyfile)result.AsyncDelegate;
-            bool rCopyfile = ac.EndInvoke(ar);
-            if (rCopyfile)
+            bool copied = ac.EndInvoke(ar);
+            if (copied)
             {
                 // On success the message is posted from a new thread and on failure straight from
                 // this one. Either way UpdateMainWindow marshals the UI work onto the dispatcher.
@@ -345,17 +345,17 @@ namespace DraleVel
         {
             gridcheckforupdate.Visibility = Visibility.Hidden;
             gridUpdating.Visibility = Visibility.Visible;
-            string value = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
-            string str3 = RFunct.ReadValue(Registry.LocalMachine, value + @"\" + Vars.vvsdirektVersion, "UnstLogPath");
-            if (str3 == null)
+            string uninstallKeyPath = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+            string unstLogPath = RFunct.ReadValue(Registry.LocalMachine, uninstallKeyPath + @"\" + Vars.vvsdirektVersion, "UnstLogPath");
+            if (unstLogPath == null)
             {
                 for (int i = 0; i < Vars.vvsdirektVersionPrevious.Length; i++)
                 {
                     try
                     {
-                        str3 = RFunct.ReadValue(Registry.LocalMachine, value + @"\" + Vars.vvsdirektVersionPrevious[i],
+                        unstLogPath = RFunct.ReadValue(Registry.LocalMachine, uninstallKeyPath + @"\" + Vars.vvsdirektVersionPrevious[i],
                                                 "UnstLogPath");
-                        if (str3 != null)
+                        if (unstLogPath != null)
                         {
                             break;
                         }
@@ -368,13 +368,13 @@ namespace DraleVel
             }
 
             // Unlike repair, a missing log path here ends the program with a message.
-            if (str3 == null)
+            if (unstLogPath == null)
             {
                 EnvironmentExit("Error: Saknar installations LOG fil. Avisntallation misslyckades.");
                 return;
             }
 
-            FileInfo fn = new FileInfo(str3);
+            FileInfo fn = new FileInfo(unstLogPath);
             if (fn.Exists)
             {
                 //to save manifest file to local folder
@@ -553,20 +553,20 @@ namespace DraleVel
         public void showRetry()
         {
             //check whether progrmram closed before executing repair
-            Process[] procsrepair = Process.GetProcesses().Where(pr => pr.ProcessName.ToLower() == "acadlt").ToArray();//acadlt
-            if (procsrepair.Length != 0)
+            Process[] cadProcesses = Process.GetProcesses().Where(pr => pr.ProcessName.ToLower() == "acadlt").ToArray();//acadlt
+            if (cadProcesses.Length != 0)
             {
                 do
                 {
-                    frmRetry c4 = new frmRetry();
-                    c4.MESSAGE = "Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + Vars.InstalledProductName + " stängas.";
-                    System.Windows.Forms.DialogResult dResult10 = c4.ShowDialog();
-                    if (dResult10 == System.Windows.Forms.DialogResult.Cancel)
+                    frmRetry retryForm = new frmRetry();
+                    retryForm.MESSAGE = "Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + Vars.InstalledProductName + " stängas.";
+                    System.Windows.Forms.DialogResult result = retryForm.ShowDialog();
+                    if (result == System.Windows.Forms.DialogResult.Cancel)
                     {
                         Environment.Exit(0);
                     }
-                    procsrepair = Process.GetProcesses().Where(pr => pr.ProcessName.ToLower() == "acadlt").ToArray();//acadlt
-                } while (procsrepair.Length != 0);
+                    cadProcesses = Process.GetProcesses().Where(pr => pr.ProcessName.ToLower() == "acadlt").ToArray();//acadlt
+                } while (cadProcesses.Length != 0);
             }
         }
 
