@@ -647,7 +647,7 @@ namespace DraleVel
 
         #region "Another window result Function"
 
-        #region casses
+        #region Classes
         /// <summary>
         /// Outcome of an online extension. Exception and Reason may each be null, and
         /// ShowExtendLicenseResult shows a null Reason as empty text.

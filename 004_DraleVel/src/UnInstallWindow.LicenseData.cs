@@ -634,10 +634,10 @@ namespace DraleVel
                 btn_uninstall_Click(sender, e);
             }
             else
-                OpenCADAapp();
+                OpenIxdeRoApp();
         }
 
-        public void OpenCADAapp()
+        public void OpenIxdeRoApp()
         {
             //Open IxdeRo app
             String strDocPath = new FileInfo(Vars.Windows + @"Users\Public\Desktop\" + Vars.brandcaptionVersion + ".lnk").FullName;

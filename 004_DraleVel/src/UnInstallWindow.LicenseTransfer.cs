@@ -276,7 +276,6 @@ namespace DraleVel
 
         private void AppendToRichTextBox(System.Windows.Controls.RichTextBox richtxt, string msg)
         {
-            Boolean finish = true;
 
             if (msg == string.Empty)
             {
@@ -303,7 +302,6 @@ namespace DraleVel
 
         private void AppendToRichTextBoxNoNewLine(System.Windows.Controls.RichTextBox richtxt, string msg)
         {
-            Boolean finish = true;
 
             if (msg == string.Empty)
             {
