@@ -390,7 +390,6 @@ namespace DraleVel
                 LookupPrivilegeValue(null, privilege, ref tp.Luid);
                 AdjustTokenPrivileges(token, 0, ref tp, 0, IntPtr.Zero, IntPtr.Zero);
             }
-            RegistryKey result1 = Registry.Users;
             // Every user profile of the machine is listed by SID, with its folder, under
             // ProfileList.
             string profileList = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
@@ -399,7 +398,7 @@ namespace DraleVel
             foreach (string user in users)
             {
                 // A logged-on user's hive is already mounted under the SID and is patched there.
-                bool loaded = RFunct.ReadSubKeys(result1, user) != null;
+                bool loaded = RFunct.ReadSubKeys(Registry.Users, user) != null;
                 try
                 {
                     // Otherwise the ntuser.dat of the profile folder is mounted under the SID, and a
@@ -449,13 +448,12 @@ namespace DraleVel
             string print = string.Empty;
             if (keyName.Contains("LT"))
             {
-                string curKey1 = strUser + @"\" + keyName + @"\FixedProfile\General";
+                string fixedProfileKey = strUser + @"\" + keyName + @"\FixedProfile\General";
                 // Script settings are written to the LT fixed profile in repair and uninstall
                 // only. A first install leaves it untouched.
                 if (Vars.IsRepairMode != InstallMode.Install)
                 {
                     String[] array1 = new String[0] { };
-                    String[] array11 = new String[0] { };
                     String[] array2 = new String[0] { };
                     String[] array22 = new String[0] { };
                     String[] array3 = new String[0] { };
@@ -470,44 +468,44 @@ namespace DraleVel
                         array22 = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
                         array3 = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
                     }
-                    List<String> list11 = new List<String>();
+                    List<String> scriptLines = new List<String>();
 
-                    list11.AddRange(array1.ToArray<String>());
-                    list11.AddRange(array2.ToList<String>());
-                    list11.AddRange(array22.ToList<String>());
-                    list11.AddRange(array3.ToList<String>());
+                    scriptLines.AddRange(array1);
+                    scriptLines.AddRange(array2);
+                    scriptLines.AddRange(array22);
+                    scriptLines.AddRange(array3);
 
                     // A line equal to "setenv" in any case must be followed by a name line and a
                     // value line. Example: "setenv", "GRIDMODE", "0" writes GRIDMODE=0. A "setenv"
                     // among the last two lines would index past the end.
-                    for (int i = 0; i < list11.Count; i++)
+                    for (int i = 0; i < scriptLines.Count; i++)
                     {
                         // Files are applied in the order read, so a name set by a later script
                         // overrides an earlier one.
-                        if (list11[i].ToLower() == "setenv")
+                        if (scriptLines[i].ToLower() == "setenv")
                         {
-                            RFunct.WriteValue(Registry.Users, curKey1, list11[i + 1], list11[i + 2]);
+                            RFunct.WriteValue(Registry.Users, fixedProfileKey, scriptLines[i + 1], scriptLines[i + 2]);
                         }
                     }
 
                     // These two values are written after the scripts, so they win over any script
                     // setting with the same name.
-                    RFunct.WriteValue(Registry.Users, curKey1, "BDATTDIA", "1");
-                    RFunct.WriteValue(Registry.Users, curKey1, "BDATTREQ", "1");
+                    RFunct.WriteValue(Registry.Users, fixedProfileKey, "BDATTDIA", "1");
+                    RFunct.WriteValue(Registry.Users, fixedProfileKey, "BDATTREQ", "1");
                 }
 
             }
             // Each profile's search path is rebuilt so that the add-on folder comes first. Every
             // existing entry whose text contains the brand caption, in any case, is dropped, which
             // keeps repeated runs from stacking copies.
-            foreach (string keys1 in list)
+            foreach (string profile in list)
             {
-                curKey = strUser + @"\" + keyName + @"\Profiles\" + keys1 + @"\General";
+                curKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\General";
                 // progeCAD keeps paths under Config with different value names. All five of its
                 // path values get the same treatment.
                 if (keyName.ToLower().Contains("progecad"))
                 {
-                    curKey = strUser + @"\" + keyName + @"\Profiles\" + keys1 + @"\Config";
+                    curKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\Config";
                     folderPath = RFunct.ReadValue(Registry.Users, curKey, "TEMPLATESPATH");
                     print = RFunct.ReadValue(Registry.Users, curKey, "PRINTSTYLEPATH");
                     foreach (string key1 in new string[5] { "Blocks", "Menu", "SRCHPATH", "BLOCKSPATH", "MENUPATH" })
@@ -515,12 +513,12 @@ namespace DraleVel
                         str = key1;
                         try
                         {
-                            string val1 = RFunct.ReadValue(Registry.Users, curKey, str);
+                            string pathList = RFunct.ReadValue(Registry.Users, curKey, str);
                             // A null value throws here, and the empty catch skips that value, so
                             // missing path values are never created.
-                            string[] drrays = val1.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] paths = pathList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                             string finalStr = "";
-                            foreach (string path in drrays)
+                            foreach (string path in paths)
                             {
                                 if (!path.ToUpper().Contains(Vars.brandcaption.ToUpper()))
                                 {
@@ -550,12 +548,11 @@ namespace DraleVel
                     if (keyName.Contains("LT"))
                     {
                         str = "Support";
-                        string curKey11 = strUser + @"\" + keyName + @"\Profiles\" + keys1 + @"\Menus";
-                        string str11 = "Pop6";
+                        string menusKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\Menus";
                         // Pop6 is put back to the stock LT menu only when uninstalling. Install
                         // and repair leave the menu entry as found.
                         if (Vars.IsRepairMode == InstallMode.UnInstall)
-                            RFunct.WriteValue(Registry.Users, curKey11, str11, "ACADLT pop6");
+                            RFunct.WriteValue(Registry.Users, menusKey, "Pop6", "ACADLT pop6");
 
                         print = RFunct.ReadValue(Registry.Users, curKey, "PrinterStyleSheetDir");
                     }
@@ -569,7 +566,7 @@ namespace DraleVel
                             str = "ACAD";
                         if (keyName.ToLower().Contains("zwcad"))
                         {
-                            curKey = strUser + @"\" + keyName + @"\Profiles\" + keys1 + @"\Config";
+                            curKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\Config";
                             str = "ZWCAD";
                             folderPath = RFunct.ReadValue(Registry.Users, curKey, "Template");
                             print = RFunct.ReadValue(Registry.Users, curKey, "PLSTYDIR");
@@ -585,11 +582,11 @@ namespace DraleVel
 
                     try
                     {
-                        string val1 = RFunct.ReadValue(Registry.Users, curKey, str);
-                        string[] drrays = val1.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                        string pathList = RFunct.ReadValue(Registry.Users, curKey, str);
+                        string[] paths = pathList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                         string finalStr = "";
                         string path1 = "";
-                        foreach (string path in drrays)
+                        foreach (string path in paths)
                         {
                             path1 = path;
                             // The test is case-sensitive, so only lowercase "appdata" entries are
@@ -619,13 +616,13 @@ namespace DraleVel
                     // matching means "r20" also matches "r20.1".
                     if (keyName.ToLower().Contains("r19.1") || keyName.ToLower().Contains("r20") || keyName.ToLower().Contains("r21") || keyName.ToLower().Contains("r22") || keyName.ToLower().Contains("r23") || keyName.ToLower().Contains("r24") || keyName.ToLower().Contains("r25") || keyName.ToLower().Contains("r26") || keyName.ToLower().Contains("r27") || keyName.ToLower().Contains("r28") || keyName.ToLower().Contains("r29") || keyName.ToLower().Contains("r30"))
                     {
-                        curKey = strUser + @"\" + keyName + @"\Profiles\" + keys1 + @"\Variables";
+                        curKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\Variables";
                         try
                         {
-                            string v2 = RFunct.ReadValue(Registry.Users, curKey, "TRUSTEDPATHS");
+                            string trustedPaths = RFunct.ReadValue(Registry.Users, curKey, "TRUSTEDPATHS");
                             // With no TRUSTEDPATHS value yet, the add-on folder becomes the whole
                             // list.
-                            if (v2 == null)
+                            if (trustedPaths == null)
                             {
                                 RFunct.WriteValue(Registry.Users, curKey, "TRUSTEDPATHS", Vars.IxdeRopath);
 
@@ -634,10 +631,10 @@ namespace DraleVel
                             {
                                 // Same rebuild as the support path: user-relative appdata entries,
                                 // brand entries removed, and the add-on folder put first.
-                                string[] drrays = v2.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] paths = trustedPaths.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                 string finalStr = "";
                                 string path1 = "";
-                                foreach (string path in drrays)
+                                foreach (string path in paths)
                                 {
                                     path1 = path;
                                     if (path1.Contains("appdata"))
@@ -677,7 +674,6 @@ namespace DraleVel
                         ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
                         ManagementObjectCollection queryCollection = query.Get();
                         String user1 = (String)queryCollection.Cast<ManagementBaseObject>().First()["UserName"];
-                        string old = strUser;
                         string newUser = folderPath.Split(':')[0] + @":\users\" + user1.Split('\\')[1];
                         // The replacement matches only when the setup account's own name appears
                         // in the path. Paths under another profile, as in a loaded hive, are left
@@ -850,7 +846,6 @@ namespace DraleVel
                             ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
                             ManagementObjectCollection queryCollection = query.Get();
                             String user1 = (String)queryCollection.Cast<ManagementBaseObject>().First()["UserName"];
-                            string old = strUser;
                             string newUser = folderPath1.Split(':')[0] + @":\users\" + user1.Split('\\')[1];
                             folderPath1 = folderPath1.ToLower().Replace(folderPath1.Split(':')[0].ToLower() + @":\users\" + Environment.UserName.ToLower(), newUser.ToLower());
 
@@ -899,7 +894,6 @@ namespace DraleVel
                             ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
                             ManagementObjectCollection queryCollection = query.Get();
                             String user1 = (String)queryCollection.Cast<ManagementBaseObject>().First()["UserName"];
-                            string old = strUser;
                             string newUser = folderPath1.Split(':')[0] + @":\users\" + user1.Split('\\')[1];
                             folderPath1 = folderPath1.ToLower().Replace(folderPath1.Split(':')[0].ToLower() + @":\users\" + Environment.UserName.ToLower(), newUser.ToLower());
 
@@ -948,15 +942,14 @@ namespace DraleVel
             {
                 // LT stores script settings in FixedProfile\General. They are applied here for the
                 // running user, the same way as for each loaded hive.
-                string curKey1 = keyName + @"\FixedProfile\General";
-                LogBL.WriteLog("LTcurKey " + curKey1);
+                string fixedProfileKey = keyName + @"\FixedProfile\General";
+                LogBL.WriteLog("LTcurKey " + fixedProfileKey);
                 if (Vars.IsRepairMode != InstallMode.Install)
                 {
                     String[] array1 = new String[0] { };
                     String[] array2 = new String[0] { };
                     String[] array22 = new String[0] { };
                     String[] array3 = new String[0] { };
-                    String[] array11 = new String[0] { };
 
                     if (!Vars.IsWriteDummyKeysToCADAppRegistry)
                     {
@@ -966,35 +959,35 @@ namespace DraleVel
                         array22 = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
                         array3 = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
                     }
-                    List<String> list11 = new List<String>();
+                    List<String> scriptLines = new List<String>();
 
-                    list11.AddRange(array1.ToArray<String>());
-                    list11.AddRange(array2.ToList<String>());
-                    list11.AddRange(array22.ToList<String>());
-                    list11.AddRange(array3.ToList<String>());
+                    scriptLines.AddRange(array1);
+                    scriptLines.AddRange(array2);
+                    scriptLines.AddRange(array22);
+                    scriptLines.AddRange(array3);
 
                     // Each "setenv" line takes the next two lines as name and value. Scripts must
                     // not end on a "setenv" with fewer than two lines after it.
-                    for (int i = 0; i < list11.Count; i++)
+                    for (int i = 0; i < scriptLines.Count; i++)
                     {
-                        if (list11[i].ToLower() == "setenv")
+                        if (scriptLines[i].ToLower() == "setenv")
                         {
-                            RFunct.WriteValue(Registry.CurrentUser, curKey1, list11[i + 1], list11[i + 2]);
+                            RFunct.WriteValue(Registry.CurrentUser, fixedProfileKey, scriptLines[i + 1], scriptLines[i + 2]);
                         }
                     }
 
-                    RFunct.WriteValue(Registry.CurrentUser, curKey1, "BDATTDIA", "1");
-                    RFunct.WriteValue(Registry.CurrentUser, curKey1, "BDATTREQ", "1");
+                    RFunct.WriteValue(Registry.CurrentUser, fixedProfileKey, "BDATTDIA", "1");
+                    RFunct.WriteValue(Registry.CurrentUser, fixedProfileKey, "BDATTREQ", "1");
                 }
 
             }
-            foreach (string keys1 in list)
+            foreach (string profile in list)
             {
-                curKey = keyName + @"\Profiles\" + keys1 + @"\General";
+                curKey = keyName + @"\Profiles\" + profile + @"\General";
                 LogBL.WriteLog("curKey= " + curKey);
                 if (keyName.ToLower().Contains("progecad"))
                 {
-                    curKey = keyName + @"\Profiles\" + keys1 + @"\Config";
+                    curKey = keyName + @"\Profiles\" + profile + @"\Config";
                     folderPath = RFunct.ReadValue(Registry.CurrentUser, curKey, "TEMPLATESPATH");
                     print = RFunct.ReadValue(Registry.CurrentUser, curKey, "PRINTSTYLEPATH");
                     foreach (string key1 in new string[5] { "Blocks", "Menu", "SRCHPATH", "BLOCKSPATH", "MENUPATH" })
@@ -1002,10 +995,10 @@ namespace DraleVel
                         str = key1;
                         try
                         {
-                            string val1 = RFunct.ReadValue(Registry.CurrentUser, curKey, str);
-                            string[] drrays = val1.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                            string pathList = RFunct.ReadValue(Registry.CurrentUser, curKey, str);
+                            string[] paths = pathList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                             string finalStr = "";
-                            foreach (string path in drrays)
+                            foreach (string path in paths)
                             {
                                 if (!path.ToUpper().Contains(Vars.brandcaption.ToUpper()))
                                 {
@@ -1032,10 +1025,9 @@ namespace DraleVel
                     if (keyName.Contains("LT"))
                     {
                         str = "Support";
-                        string curKey11 = keyName + @"\Profiles\" + keys1 + @"\Menus";
-                        string str11 = "Pop6";
+                        string menusKey = keyName + @"\Profiles\" + profile + @"\Menus";
                         if (Vars.IsRepairMode == InstallMode.UnInstall)
-                            RFunct.WriteValue(Registry.CurrentUser, curKey11, str11, "ACADLT pop6");
+                            RFunct.WriteValue(Registry.CurrentUser, menusKey, "Pop6", "ACADLT pop6");
 
                         print = RFunct.ReadValue(Registry.CurrentUser, curKey, "PrinterStyleSheetDir");
                     }
@@ -1047,7 +1039,7 @@ namespace DraleVel
                             str = "ACAD";
                         if (keyName.ToLower().Contains("zwcad"))
                         {
-                            curKey = keyName + @"\Profiles\" + keys1 + @"\Config";
+                            curKey = keyName + @"\Profiles\" + profile + @"\Config";
                             str = "ZWCAD";
                             folderPath = RFunct.ReadValue(Registry.CurrentUser, curKey, "Template");
                             print = RFunct.ReadValue(Registry.CurrentUser, curKey, "PLSTYDIR");
@@ -1062,13 +1054,13 @@ namespace DraleVel
                     }
                     try
                     {
-                        string val1 = RFunct.ReadValue(Registry.CurrentUser, curKey, str);
+                        string pathList = RFunct.ReadValue(Registry.CurrentUser, curKey, str);
                         // A missing path value throws on Split, and the empty catch leaves that
                         // profile's path unchanged.
-                        string[] drrays = val1.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] paths = pathList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                         string finalStr = "";
                         string path1 = "";
-                        foreach (string path in drrays)
+                        foreach (string path in paths)
                         {
                             path1 = path;
                             if (path1.Contains("appdata"))
@@ -1094,21 +1086,21 @@ namespace DraleVel
                     // R30 by substring of the key.
                     if (keyName.ToLower().Contains("r19.1") || keyName.ToLower().Contains("r20") || keyName.ToLower().Contains("r21") || keyName.ToLower().Contains("r22") || keyName.ToLower().Contains("r23") || keyName.ToLower().Contains("r24") || keyName.ToLower().Contains("r25") || keyName.ToLower().Contains("r26") || keyName.ToLower().Contains("r27") || keyName.ToLower().Contains("r28") || keyName.ToLower().Contains("r29") || keyName.ToLower().Contains("r30"))
                     {
-                        curKey = keyName + @"\Profiles\" + keys1 + @"\Variables";
+                        curKey = keyName + @"\Profiles\" + profile + @"\Variables";
                         try
                         {
-                            string v2 = RFunct.ReadValue(Registry.CurrentUser, curKey, "TRUSTEDPATHS");
-                            if (v2 == null)
+                            string trustedPaths = RFunct.ReadValue(Registry.CurrentUser, curKey, "TRUSTEDPATHS");
+                            if (trustedPaths == null)
                             {
                                 RFunct.WriteValue(Registry.CurrentUser, curKey, "TRUSTEDPATHS", Vars.IxdeRopath);
 
                             }
                             else
                             {
-                                string[] drrays = v2.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] paths = trustedPaths.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                 string finalStr = "";
                                 string path1 = "";
-                                foreach (string path in drrays)
+                                foreach (string path in paths)
                                 {
                                     path1 = path;
                                     if (path1.Contains("appdata"))
