@@ -414,26 +414,26 @@ namespace DraleVel
     {
       if (mpsluninstFinfo == null || !mpsluninstFinfo.Directory.Exists) return;
 
-      List<FileInfo> fiCheck = new List<FileInfo>();
+      List<FileInfo> filesToCheck = new List<FileInfo>();
       // The named patterns and the broad list below can overlap, so some files are checked twice.
       // Only the three excluded names are never checked by the broad list.
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.arx"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.zrx"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*32.dll"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*brandui.exe"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.arx"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.zrx"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*32.dll"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*brandui.exe"));
 
       FileInfo[] files = mpsluninstFinfo.Directory.GetFiles();
       // dralevel.exe and brandui.* are skipped because this program and its own loaded library
       // would always appear locked.
-      fiCheck.AddRange(files.Where(f => ((f.Name.ToLower() != "dralevel.exe") && (f.Name.ToLower() != "brandui.dll") && (f.Name.ToLower() != "brandui.exe"))).ToArray());
+      filesToCheck.AddRange(files.Where(f => ((f.Name.ToLower() != "dralevel.exe") && (f.Name.ToLower() != "brandui.dll") && (f.Name.ToLower() != "brandui.exe"))).ToArray());
 
-      foreach (var v in fiCheck)
+      foreach (var file in filesToCheck)
       {
-        if (v.Exists)
+        if (file.Exists)
         {
-          if (IsFileLocked(v))
+          if (IsFileLocked(file))
           {
-            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + v.FullName);
+            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + file.FullName);
             System.Environment.Exit(0);
           }
         }
@@ -442,9 +442,9 @@ namespace DraleVel
       // Files in the CAD product folder are checked only when that folder is known.
       if (string.IsNullOrEmpty(Vars.InstalledCurrentCADProductPath)) return;
 
-      List<FileInfo> filesget = new List<FileInfo>();
+      List<FileInfo> cadFolderFiles = new List<FileInfo>();
 
-      filesget.AddRange(
+      cadFolderFiles.AddRange(
       new FileInfo[]{
         new FileInfo(Vars.InstalledCurrentCADProductPath + "\\brandui.exe")
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\iutility.dll")
@@ -461,13 +461,13 @@ namespace DraleVel
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\IxdeRo_BRAND_LT_manual.pdf")
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\IxdeRoBRANDLT.pdf")});
 
-      foreach (var v in filesget)
+      foreach (var file in cadFolderFiles)
       {
-        if (v.Exists)
+        if (file.Exists)
         {
-          if (IsFileLocked(v))
+          if (IsFileLocked(file))
           {
-            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + v.FullName);
+            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + file.FullName);
             System.Environment.Exit(0);
           }
         }
