@@ -415,19 +415,19 @@ namespace DraleVel
                 }
                 // Profiles are read under the hive mounted as "<user>\<keyName>". If nothing is
                 // mounted there, ReadSubKeys returns null and the user is skipped.
-                string[] list1 = RFunct.ReadSubKeys(Registry.Users, user + @"\" + keyName + @"\Profiles");
+                string[] profiles = RFunct.ReadSubKeys(Registry.Users, user + @"\" + keyName + @"\Profiles");
                 if (!keyName.Contains("Wow6432Node"))
                 {
 
-                    if (list1 != null)
-                        doAllprofilesLocalUsers(list1, user, keyName);
+                    if (profiles != null)
+                        doAllprofilesLocalUsers(profiles, user, keyName);
                 }
                 if (keyName.Contains("Wow6432Node"))
                 {
-                    string[] list11 = RFunct.ReadSubKeys(Registry.Users, user + @"\" + keyName.Replace((@"Wow6432Node\"), "") + @"\Profiles");
-                    if (list11 != null)
+                    string[] profilesWithoutWow = RFunct.ReadSubKeys(Registry.Users, user + @"\" + keyName.Replace((@"Wow6432Node\"), "") + @"\Profiles");
+                    if (profilesWithoutWow != null)
                     {
-                        doAllprofilesLocalUsers(list11, user, keyName.Replace((@"Wow6432Node\"), ""));
+                        doAllprofilesLocalUsers(profilesWithoutWow, user, keyName.Replace((@"Wow6432Node\"), ""));
                     }
                 }
 

@@ -114,7 +114,7 @@ namespace DraleVel
             // The config file is expected next to the log, named vvsfilename + "LT.config". For
             // example, "abc" gives "abcLT.config". If it is missing, the repair stops before any
             // registry scan or copy.
-            FileInfo checkconfigfile = new FileInfo(Vars.IxdeRopath.ToString() + @"\" + Vars.vvsfilename + "LT.config");
+            FileInfo checkconfigfile = new FileInfo(Vars.IxdeRopath + @"\" + Vars.vvsfilename + "LT.config");
             if (!checkconfigfile.Exists)
             {
                 System.Windows.Forms.MessageBox.Show(checkconfigfile.FullName + " file deleted. Restore the file from recycle bin or reinstall " + Vars.brandcaption + ".", Vars.vvsdirektVersion);
