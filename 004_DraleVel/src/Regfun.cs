@@ -231,18 +231,17 @@ namespace DraleVel
             if (list == null) return;
             if (curKey.ToLower().Contains("zwcad"))
             {
-                string pName;
                 string productName;
                 string loc;
                 string[] str = new string[4];
-                pName = RFunct.ReadValue(Registry.LocalMachine, curKey, "Location");
+                productName = RFunct.ReadValue(Registry.LocalMachine, curKey, "Location");
                 // The product name is taken as the last folder of Location. Example: "C:\Program
                 // Files\ZWCAD 2020" gives "ZWCAD 2020".
-                if (pName != null) pName = new DirectoryInfo(pName).Name;
+                if (productName != null) productName = new DirectoryInfo(productName).Name;
                 loc = RFunct.ReadValue(Registry.LocalMachine, curKey, "Location");
-                if (curKey != null && pName != null && loc != null)
+                if (curKey != null && productName != null && loc != null)
                 {
-                    str[0] = pName;
+                    str[0] = productName;
                     if (curKey.Contains("Wow6432Node"))
                     {
                         str[1] = loc.Trim();
@@ -453,27 +452,27 @@ namespace DraleVel
                 // only. A first install leaves it untouched.
                 if (Vars.IsRepairMode != InstallMode.Install)
                 {
-                    String[] array1 = new String[0] { };
-                    String[] array2 = new String[0] { };
-                    String[] array22 = new String[0] { };
-                    String[] array3 = new String[0] { };
+                    String[] brandSystemScript = new String[0] { };
+                    String[] systemB646Script = new String[0] { };
+                    String[] defaultScript = new String[0] { };
+                    String[] instScript = new String[0] { };
                     // When dummy keys are requested, the script files are not read. Only the two
                     // BDATT values below are written.
                     if (!Vars.IsWriteDummyKeysToCADAppRegistry)
                     {
                         // Each file must exist in the add-on folder. A missing file throws out of
                         // this method, so later profiles are not processed.
-                        array1 = File.ReadAllLines(Vars.IxdeRopath + @"\BrandD-system.scr");
-                        array2 = File.ReadAllLines(Vars.IxdeRopath + @"\SystemB646.scr");
-                        array22 = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
-                        array3 = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
+                        brandSystemScript = File.ReadAllLines(Vars.IxdeRopath + @"\BrandD-system.scr");
+                        systemB646Script = File.ReadAllLines(Vars.IxdeRopath + @"\SystemB646.scr");
+                        defaultScript = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
+                        instScript = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
                     }
                     List<String> scriptLines = new List<String>();
 
-                    scriptLines.AddRange(array1);
-                    scriptLines.AddRange(array2);
-                    scriptLines.AddRange(array22);
-                    scriptLines.AddRange(array3);
+                    scriptLines.AddRange(brandSystemScript);
+                    scriptLines.AddRange(systemB646Script);
+                    scriptLines.AddRange(defaultScript);
+                    scriptLines.AddRange(instScript);
 
                     // A line equal to "setenv" in any case must be followed by a name line and a
                     // value line. Example: "setenv", "GRIDMODE", "0" writes GRIDMODE=0. A "setenv"
@@ -946,25 +945,25 @@ namespace DraleVel
                 LogBL.WriteLog("LTcurKey " + fixedProfileKey);
                 if (Vars.IsRepairMode != InstallMode.Install)
                 {
-                    String[] array1 = new String[0] { };
-                    String[] array2 = new String[0] { };
-                    String[] array22 = new String[0] { };
-                    String[] array3 = new String[0] { };
+                    String[] brandSystemScript = new String[0] { };
+                    String[] systemB646Script = new String[0] { };
+                    String[] defaultScript = new String[0] { };
+                    String[] instScript = new String[0] { };
 
                     if (!Vars.IsWriteDummyKeysToCADAppRegistry)
                     {
 
-                        array1 = File.ReadAllLines(Vars.IxdeRopath + @"\BrandD-system.scr");
-                        array2 = File.ReadAllLines(Vars.IxdeRopath + @"\SystemB646.scr");
-                        array22 = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
-                        array3 = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
+                        brandSystemScript = File.ReadAllLines(Vars.IxdeRopath + @"\BrandD-system.scr");
+                        systemB646Script = File.ReadAllLines(Vars.IxdeRopath + @"\SystemB646.scr");
+                        defaultScript = File.ReadAllLines(Vars.IxdeRopath + @"\default.scr");
+                        instScript = File.ReadAllLines(Vars.IxdeRopath + @"\INST.scr");
                     }
                     List<String> scriptLines = new List<String>();
 
-                    scriptLines.AddRange(array1);
-                    scriptLines.AddRange(array2);
-                    scriptLines.AddRange(array22);
-                    scriptLines.AddRange(array3);
+                    scriptLines.AddRange(brandSystemScript);
+                    scriptLines.AddRange(systemB646Script);
+                    scriptLines.AddRange(defaultScript);
+                    scriptLines.AddRange(instScript);
 
                     // Each "setenv" line takes the next two lines as name and value. Scripts must
                     // not end on a "setenv" with fewer than two lines after it.
