@@ -614,17 +614,17 @@ namespace DraleVel
             bool newversion = true;
             if (File.Exists(path + "\\" + Vars.setupname + ".exe"))
             {
-                FileVersionInfo fInfo2 = FileVersionInfo.GetVersionInfo(path + "\\" + Vars.setupname + ".exe");
-                string isolderproductname = fInfo2.FileDescription.ToLower().Replace(Vars.vvsdirektWithoutVersion.ToLower(), string.Empty);
-                if (isolderproductname.Trim().StartsWith("1."))
+                FileVersionInfo setupInfo = FileVersionInfo.GetVersionInfo(path + "\\" + Vars.setupname + ".exe");
+                string versionText = setupInfo.FileDescription.ToLower().Replace(Vars.vvsdirektWithoutVersion.ToLower(), string.Empty);
+                if (versionText.Trim().StartsWith("1."))
                 {
                     newversion = false;
                 }
-                else if (isolderproductname.Trim().StartsWith("2."))
+                else if (versionText.Trim().StartsWith("2."))
                 {
                     newversion = false;
                 }
-                else if (isolderproductname.Trim().StartsWith("3."))
+                else if (versionText.Trim().StartsWith("3."))
                 {
                     newversion = false;
                 }
