@@ -17,9 +17,6 @@ using System.Management;
 
 namespace DraleVel
 {
-    /// <summary>
-    /// Interaction logic for UnInstallWindow.xaml
-    /// </summary>
     public partial class UnInstallWindow : Window
     {
         #region Layout

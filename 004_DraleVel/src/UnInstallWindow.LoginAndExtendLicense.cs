@@ -26,9 +26,6 @@ namespace DraleVel
 	using System.Xml;
 
 
-	/// <summary>
-	/// Interaction logic for UnInstallWindow.xaml
-	/// </summary>
 	public partial class UnInstallWindow : Window
 	{
 		#region FILELOCKED

@@ -20,9 +20,6 @@ using System.Security.Cryptography;
 
 namespace DraleVel
 {
-    /// <summary>
-    /// Interaction logic for UnInstallWindow.xaml
-    /// </summary>
     public partial class UnInstallWindow : Window
     {
         /// <summary>

@@ -17,9 +17,6 @@ namespace DraleVel
   using System.Windows.Controls;
   using System.Windows.Threading;
 
-  /// <summary>
-  /// Interaction logic for UnInstallWindow.xaml
-  /// </summary>
   public partial class UnInstallWindow
     : Window
   {
