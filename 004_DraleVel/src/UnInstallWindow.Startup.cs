@@ -17,9 +17,6 @@ namespace DraleVel
   using System.Windows.Controls;
   using System.Windows.Threading;
 
-  /// <summary>
-  /// Interaction logic for UnInstallWindow.xaml
-  /// </summary>
   public partial class UnInstallWindow
     : Window
   {
@@ -401,9 +398,9 @@ namespace DraleVel
         cadProgram = "AutoCAD LT";
       }
 
-      var prs = Process.GetProcesses().Where(p => (p.ProcessName.ToLower() == "acadlt")).ToArray();
+      var cadProcesses = Process.GetProcesses().Where(p => (p.ProcessName.ToLower() == "acadlt")).ToArray();
 
-      if (prs.Length != 0)
+      if (cadProcesses.Length != 0)
       {
         System.Windows.Forms.MessageBox.Show("Innan avinstallation av " + Vars.vvscaption + " kan utföras måste " + cadProgram + " stängas.");
         System.Environment.Exit(0);
@@ -414,26 +411,26 @@ namespace DraleVel
     {
       if (mpsluninstFinfo == null || !mpsluninstFinfo.Directory.Exists) return;
 
-      List<FileInfo> fiCheck = new List<FileInfo>();
+      List<FileInfo> filesToCheck = new List<FileInfo>();
       // The named patterns and the broad list below can overlap, so some files are checked twice.
       // Only the three excluded names are never checked by the broad list.
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.arx"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.zrx"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*32.dll"));
-      fiCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*brandui.exe"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.arx"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*.zrx"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*32.dll"));
+      filesToCheck.AddRange(mpsluninstFinfo.Directory.GetFiles("*brandui.exe"));
 
       FileInfo[] files = mpsluninstFinfo.Directory.GetFiles();
       // dralevel.exe and brandui.* are skipped because this program and its own loaded library
       // would always appear locked.
-      fiCheck.AddRange(files.Where(f => ((f.Name.ToLower() != "dralevel.exe") && (f.Name.ToLower() != "brandui.dll") && (f.Name.ToLower() != "brandui.exe"))).ToArray());
+      filesToCheck.AddRange(files.Where(f => ((f.Name.ToLower() != "dralevel.exe") && (f.Name.ToLower() != "brandui.dll") && (f.Name.ToLower() != "brandui.exe"))).ToArray());
 
-      foreach (var v in fiCheck)
+      foreach (var file in filesToCheck)
       {
-        if (v.Exists)
+        if (file.Exists)
         {
-          if (IsFileLocked(v))
+          if (IsFileLocked(file))
           {
-            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + v.FullName);
+            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + file.FullName);
             System.Environment.Exit(0);
           }
         }
@@ -442,9 +439,9 @@ namespace DraleVel
       // Files in the CAD product folder are checked only when that folder is known.
       if (string.IsNullOrEmpty(Vars.InstalledCurrentCADProductPath)) return;
 
-      List<FileInfo> filesget = new List<FileInfo>();
+      List<FileInfo> cadFolderFiles = new List<FileInfo>();
 
-      filesget.AddRange(
+      cadFolderFiles.AddRange(
       new FileInfo[]{
         new FileInfo(Vars.InstalledCurrentCADProductPath + "\\brandui.exe")
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\iutility.dll")
@@ -461,13 +458,13 @@ namespace DraleVel
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\IxdeRo_BRAND_LT_manual.pdf")
         , new FileInfo(Vars.InstalledCurrentCADProductPath + "\\IxdeRoBRANDLT.pdf")});
 
-      foreach (var v in filesget)
+      foreach (var file in cadFolderFiles)
       {
-        if (v.Exists)
+        if (file.Exists)
         {
-          if (IsFileLocked(v))
+          if (IsFileLocked(file))
           {
-            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + v.FullName);
+            System.Windows.Forms.MessageBox.Show("Innan avinstallation av stänga filer " + file.FullName);
             System.Environment.Exit(0);
           }
         }
@@ -480,8 +477,8 @@ namespace DraleVel
     /// </summary>
     private void callbackCleanup(IAsyncResult ar)
     {     
-      System.Runtime.Remoting.Messaging.AsyncResult ca = (System.Runtime.Remoting.Messaging.AsyncResult)ar;
-      AsyncCleanup del = (AsyncCleanup)ca.AsyncDelegate;
+      System.Runtime.Remoting.Messaging.AsyncResult result = (System.Runtime.Remoting.Messaging.AsyncResult)ar;
+      AsyncCleanup del = (AsyncCleanup)result.AsyncDelegate;
 
       string path = del.EndInvoke(ar);
 
@@ -673,20 +670,15 @@ namespace DraleVel
     {
       var frmCADCleanup = new frmMain();
       frmCADCleanup.dispatcher = _dispatcher;
-      frmCADCleanup.Form1_Load(null, null);
+      frmCADCleanup.frmMain_Load(null, null);
       frmCADCleanup.FillProductList();
 
       var selectedprograms = frmCADCleanup.uninstallprograms.CheckedItems.Cast<string>().ToList();
 
-      string path = null;
-
       var uninstalllist = selectedprograms.OrderBy(a => a).ToArray<string>();
       var firstuninstall = uninstalllist.FirstOrDefault();
 
-      path = frmCADCleanup.button1_Click(uiprogress, firstuninstall);
-
-
-      return path;
+      return frmCADCleanup.RemoveFromProduct(uiprogress, firstuninstall);
     }
 
     /// <summary>

@@ -17,9 +17,6 @@ using System.Management;
 
 namespace DraleVel
 {
-    /// <summary>
-    /// Interaction logic for UnInstallWindow.xaml
-    /// </summary>
     public partial class UnInstallWindow : Window
     {
         #region Layout
@@ -647,7 +644,7 @@ namespace DraleVel
 
         #region "Another window result Function"
 
-        #region casses
+        #region Classes
         /// <summary>
         /// Outcome of an online extension. Exception and Reason may each be null, and
         /// ShowExtendLicenseResult shows a null Reason as empty text.
