@@ -33,7 +33,7 @@ public class DraleVelTests
             Product(Root + @"\ProgeSoft\progeCAD\R13\Professional", "CurDir", @"C:\Program Files\progeCAD 2013 Professional");
             Product(Root + @"\ZWSOFT\ZWCAD\2020", null, null, @"C:\Program Files\ZWCAD 2020");
             Product(Root + @"\ZWSOFT\ZWCAD\2020\en-US", null, null);
-            Vars.IsRepairMode = InstallMode.Install;
+            Vars.InstallMode = InstallMode.Install;
             Vars.acadList = new ArrayList();
             Regfun regfun = new Regfun();
 

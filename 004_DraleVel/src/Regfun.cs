@@ -86,7 +86,7 @@ namespace DraleVel
                                 };
             // Repair mode never scans the registry. It trusts the keys written during install, so
             // a product installed afterwards is not picked up.
-            if (Vars.IsRepairMode == InstallMode.Repair)
+            if (Vars.InstallMode == InstallMode.Repair)
             {
                 FileInfo fi = new FileInfo(Vars.RepairPath + @"\" + Vars.brandfilename + ".in");
                 if (fi.Exists)
@@ -195,7 +195,7 @@ namespace DraleVel
 
         /// <summary>
         /// Uninstall runs the same profile pass as install. What differs is decided inside by
-        /// Vars.IsRepairMode, for example restoring Pop6 and handling the print styles.
+        /// Vars.InstallMode, for example restoring Pop6 and handling the print styles.
         /// </summary>
         public void doUnInstall(String location, String keyName)
         {
@@ -222,7 +222,7 @@ namespace DraleVel
                 // Example: "SOFTWARE\Autodesk\AutoCAD LT\R20\ACADLT-E001:409" becomes
                 // "SOFTWARE\Autodesk\AutoCAD LT\R20". String.Replace removes every occurrence of
                 // the last segment, not just the trailing one.
-                if (Vars.IsRepairMode == InstallMode.Repair)
+                if (Vars.InstallMode == InstallMode.Repair)
                     curKey = curKey.Replace(@"\" + curKey.Split('\\').LastOrDefault(), string.Empty);
             }
             string[] list = RFunct.ReadSubKeys(Registry.LocalMachine, curKey);
@@ -450,7 +450,7 @@ namespace DraleVel
                 string fixedProfileKey = strUser + @"\" + keyName + @"\FixedProfile\General";
                 // Script settings are written to the LT fixed profile in repair and uninstall
                 // only. A first install leaves it untouched.
-                if (Vars.IsRepairMode != InstallMode.Install)
+                if (Vars.InstallMode != InstallMode.Install)
                 {
                     String[] brandSystemScript = new String[0] { };
                     String[] systemB646Script = new String[0] { };
@@ -550,7 +550,7 @@ namespace DraleVel
                         string menusKey = strUser + @"\" + keyName + @"\Profiles\" + profile + @"\Menus";
                         // Pop6 is put back to the stock LT menu only when uninstalling. Install
                         // and repair leave the menu entry as found.
-                        if (Vars.IsRepairMode == InstallMode.UnInstall)
+                        if (Vars.InstallMode == InstallMode.UnInstall)
                             RFunct.WriteValue(Registry.Users, menusKey, "Pop6", "ACADLT pop6");
 
                         print = RFunct.ReadValue(Registry.Users, curKey, "PrinterStyleSheetDir");
@@ -662,7 +662,7 @@ namespace DraleVel
 
                 // Templates are copied only outside install mode, and only when the profile names
                 // a template folder.
-                if (folderPath != string.Empty && Vars.IsRepairMode != InstallMode.Install)
+                if (folderPath != string.Empty && Vars.InstallMode != InstallMode.Install)
                 {
 
                     try
@@ -832,7 +832,7 @@ namespace DraleVel
                 // Print styles are not copied here. Each destination path is recorded in
                 // Vars.PrintStyleFolder for later copying, and only the first folder of a ';' list
                 // is used.
-                if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.Repair)
+                if (print != null && print != string.Empty && Vars.InstallMode == InstallMode.Repair)
                 {
                     try
                     {
@@ -881,7 +881,7 @@ namespace DraleVel
                     }
 
                 }
-                else if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.UnInstall)
+                else if (print != null && print != string.Empty && Vars.InstallMode == InstallMode.UnInstall)
                 {
                     try
                     {
@@ -943,7 +943,7 @@ namespace DraleVel
                 // running user, the same way as for each loaded hive.
                 string fixedProfileKey = keyName + @"\FixedProfile\General";
                 LogBL.WriteLog("LTcurKey " + fixedProfileKey);
-                if (Vars.IsRepairMode != InstallMode.Install)
+                if (Vars.InstallMode != InstallMode.Install)
                 {
                     String[] brandSystemScript = new String[0] { };
                     String[] systemB646Script = new String[0] { };
@@ -1025,7 +1025,7 @@ namespace DraleVel
                     {
                         str = "Support";
                         string menusKey = keyName + @"\Profiles\" + profile + @"\Menus";
-                        if (Vars.IsRepairMode == InstallMode.UnInstall)
+                        if (Vars.InstallMode == InstallMode.UnInstall)
                             RFunct.WriteValue(Registry.CurrentUser, menusKey, "Pop6", "ACADLT pop6");
 
                         print = RFunct.ReadValue(Registry.CurrentUser, curKey, "PrinterStyleSheetDir");
@@ -1125,7 +1125,7 @@ namespace DraleVel
                     }
                 }
 
-                if (folderPath != string.Empty && Vars.IsRepairMode != InstallMode.Install)
+                if (folderPath != string.Empty && Vars.InstallMode != InstallMode.Install)
                 {
                     try
                     {
@@ -1296,7 +1296,7 @@ namespace DraleVel
                 }
                 // The print-style paths are recorded for later use, not copied. Only the first
                 // folder of the list counts, and the folder is created ahead of time.
-                if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.Repair)
+                if (print != null && print != string.Empty && Vars.InstallMode == InstallMode.Repair)
                 {
                     try
                     {
@@ -1344,7 +1344,7 @@ namespace DraleVel
                     }
 
                 }
-                else if (print != null && print != string.Empty && Vars.IsRepairMode == InstallMode.UnInstall)
+                else if (print != null && print != string.Empty && Vars.InstallMode == InstallMode.UnInstall)
                 {
                     try
                     {

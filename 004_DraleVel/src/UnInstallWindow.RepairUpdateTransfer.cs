@@ -105,7 +105,7 @@ namespace DraleVel
             // The repair folder is the folder of the install log file. For example, a log at
             // "dir\sub\install.log" gives "dir\sub".
             Vars.RepairPath = new System.IO.FileInfo(unstLogPath).Directory.FullName;
-            Vars.IsRepairMode = InstallMode.Repair;
+            Vars.InstallMode = InstallMode.Repair;
             FileInfo fi = new FileInfo(unstLogPath);
             Vars.IxdeRopath = fi.Directory.FullName;
             // The config file is expected next to the log, named vvsfilename + "LT.config". For
@@ -127,7 +127,7 @@ namespace DraleVel
             Regfun regFun = new Regfun();
             regFun.DoReg();
 
-            if (Vars.IsRepairMode == InstallMode.Repair)
+            if (Vars.InstallMode == InstallMode.Repair)
             {
                 string[] str;
                 int i;

@@ -387,7 +387,7 @@ namespace DraleVel
 
             Regfun regfun = new Regfun();
 
-            Vars.IsRepairMode = InstallMode.UnInstall;
+            Vars.InstallMode = InstallMode.UnInstall;
             string productLine = string.Empty;
             using (StreamReader productReader = new StreamReader(infoinstFinfo.FullName))
             {

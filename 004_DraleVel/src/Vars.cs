@@ -44,7 +44,7 @@ namespace DraleVel
         public static string HKEY_CURRENT_USER_SETTINGS = "Software\\" + brandfilename + "\\Settings";
         public const string EncryptPassword = brandui.GblVal.EncryptPassword;
 
-        public static InstallMode IsRepairMode;
+        public static InstallMode InstallMode;
         public static string RepairPath;
         public static string RepairRegKey;
         public static string ProductToRepair;

@@ -36,7 +36,7 @@ namespace IxdeRoCleanup
         /// </summary>
         public void FillProductList()
         {
-            Vars.IsRepairMode = InstallMode.Install;
+            Vars.InstallMode = InstallMode.Install;
             Vars.acadList = new ArrayList();
             new Regfun().DoReg();
             products = Vars.acadList;
@@ -53,7 +53,7 @@ namespace IxdeRoCleanup
             string[] product = products.Cast<string[]>().FirstOrDefault(p => p[0] == productName);
             if (product == null) return null;
             GblVal.IsCADClosed = !Process.GetProcesses().Any(p => p.ProcessName.ToLower() == "acadlt");
-            Vars.IsRepairMode = InstallMode.UnInstall;
+            Vars.InstallMode = InstallMode.UnInstall;
             Vars.IxdeRopath = string.Empty;
             new Regfun().doUnInstall(product[1], product[2]);
             string[] files = new RepairCopyfile().Files.Union(new RepairCopyfileLT().Files).ToArray();
